@@ -6,13 +6,11 @@ using System.Windows.Forms;
 using System.Media;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
-using StriveEngine.SOIL;
 using StriveEngine;
 using System.Net.NetworkInformation;
 using System.IO;
 using Microsoft.Win32;
 using ExcelPlus;
-using ICSharpCode.SharpZipLib.Zip;
 
 
 namespace ExcelPlus
@@ -167,9 +165,9 @@ namespace ExcelPlus
             stringBuilder.Remove(0, stringBuilder.Length);
         }
 
-        static SQLiteCommand sqlCommand;
+        static System.Data.SQLite.SQLiteCommand sqlCommand;
 
-        public static SQLiteCommand cmd
+        public static System.Data.SQLite.SQLiteCommand cmd
         {
             get
             {
@@ -246,7 +244,7 @@ namespace ExcelPlus
             try
             {
                 conn.Open();
-                sqlCommand = new SQLiteCommand(conn);
+                sqlCommand = new System.Data.SQLite.SQLiteCommand(conn);
                 return true;
             }
             catch
@@ -268,7 +266,7 @@ namespace ExcelPlus
 
             conn.Open();
 
-            SQLiteCommand cmd = new SQLiteCommand(conn);
+            System.Data.SQLite.SQLiteCommand cmd = new System.Data.SQLite.SQLiteCommand(conn);
 
             // All statements run in one transaction, so if any of them throws, the commit is never
             // reached.
@@ -312,6 +310,39 @@ namespace ExcelPlus
             // call. QuerySettingsByName reads with limit 1.
             sqlCommand = "insert into pzb values(null,'version',335)";
             cmd.CommandText = sqlCommand;
+            cmd.ExecuteNonQuery();
+
+            //安装日期（OADate），关于窗口据此计算试用天数
+            cmd.CommandText = "insert into pzb values(null,'azrq',@value)";
+            cmd.Parameters.AddWithValue("@value", DateTime.Now.ToOADate());
+            cmd.ExecuteNonQuery();
+
+            //-----------------业务表-----------------
+            //SPZLB = ShangPinZiLiaoBiao，sptm 为数值亲和，条码无论以文本或数字写入都能按数字比较
+            cmd.CommandText = "create table if not exists spzlb(id INTEGER PRIMARY KEY AUTOINCREMENT,sptm NUMERIC,spmc,ggxh,dw,jj,sj,pp,pybm,ys,cm)";
+            cmd.ExecuteNonQuery();
+
+            //SPKCB = ShangPinKuCunBiao
+            cmd.CommandText = "create table if not exists spkcb(id INTEGER PRIMARY KEY AUTOINCREMENT,spid,ckid,sl,je)";
+            cmd.ExecuteNonQuery();
+
+            //CKZLB = CangKuZiLiaoBiao
+            cmd.CommandText = "create table if not exists ckzlb(id INTEGER PRIMARY KEY AUTOINCREMENT,ckmc)";
+            cmd.ExecuteNonQuery();
+
+            //YHMMB = YongHuMiMaBiao，qx 为 qwern.TranslateToAuts 读取的权限列表
+            cmd.CommandText = "create table if not exists yhmmb(id INTEGER PRIMARY KEY AUTOINCREMENT,xm,mm,qx blob)";
+            cmd.ExecuteNonQuery();
+
+            //新库带一个仓库和一个拥有全部权限、密码为空的操作员
+            cmd.CommandText = "insert into ckzlb(ckmc) values(@ckmc)";
+            cmd.Parameters.AddWithValue("@ckmc", "总店");
+            cmd.ExecuteNonQuery();
+
+            cmd.CommandText = "insert into yhmmb(xm,mm,qx) values(@xm,@mm,@qx)";
+            cmd.Parameters.AddWithValue("@xm", "管理员");
+            cmd.Parameters.AddWithValue("@mm", "");
+            cmd.Parameters.AddWithValue("@qx", qwern.TranslateToBytes(new List<string> { "销售订货单", "销售出库单", "POS销售", "商品库存", "销售退货单", "销售收款单" }));
             cmd.ExecuteNonQuery();
 
             trans.Commit();
@@ -688,6 +719,110 @@ namespace ExcelPlus
             int reval = 0;
             int.TryParse(s.Trim(), out reval);
             return reval;
+        }
+
+        /// <summary>
+        /// 主窗口当前活动的 MDI 子窗口
+        /// </summary>
+        public static Form TopForm
+        {
+            get { return FMain.ActiveMdiChild; }
+        }
+
+        /// <summary>
+        /// 激活已打开的 id 窗口，没有时返回 false
+        /// </summary>
+        public static bool BringMdiFormToFront(qwerqi id)
+        {
+            foreach (Form form in FMain.MdiChildren)
+            {
+                if (form is qweaar && ((qweaar)form).Id == id)
+                {
+                    form.Activate();
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// 快捷输入法窗口上次关闭的位置：X 在高 16 位，Y 在低 16 位
+        /// </summary>
+        public static int InputHelperLocation { get; set; }
+
+        /// <summary>
+        /// 按各列最宽的文本设置列宽（第 0 列为行号列，不变）
+        /// </summary>
+        public static void GridAutoWidth(FlexCell.Grid grid)
+        {
+            using (System.Drawing.Graphics g = grid.CreateGraphics())
+            {
+                for (int c = 1; c < grid.Cols; c++)
+                {
+                    int width = 0;
+                    for (int r = 0; r < grid.Rows; r++)
+                    {
+                        width = Math.Max(width, (int)g.MeasureString(grid.Cell(r, c).Text, grid.Font).Width + 8);
+                    }
+                    grid.Column(c).Width = width;
+                }
+            }
+        }
+
+        public static int Last_Insert_RowID()
+        {
+            return (int)conn.LastInsertRowId;
+        }
+
+        /// <summary>
+        /// 建库的日期（OADate），CreateDB 写入
+        /// </summary>
+        public static double InstallDate
+        {
+            get { return ToDouble(QuerySettingsByName("azrq")); }
+        }
+
+        /// <summary>
+        /// 试用开始的日期，即建库的日期
+        /// </summary>
+        public static double TrialDate
+        {
+            get { return InstallDate; }
+        }
+
+        /// <summary>
+        /// 注册码通过校验的次数。本程序不含注册码的校验，所以它始终是 0
+        /// </summary>
+        public static int CheckRegCodeTimes { get; private set; }
+
+        /// <summary>
+        /// 注册信息中的用户名：RegCode 注释所述的头与注册码之间的部分。"205abcdeXYZ" 给出 "abcde"
+        /// </summary>
+        protected internal static string RegName
+        {
+            get
+            {
+                try
+                {
+                    int headLength = int.Parse(stringRegInfo.Substring(0, 1));
+
+                    int userLength = int.Parse(stringRegInfo.Substring(1, headLength));
+
+                    return stringRegInfo.Substring(1 + headLength, userLength);
+                }
+                catch
+                {
+                    return "";
+                }
+            }
+        }
+
+        /// <summary>
+        /// 程序自己隐藏的字符串。这里不解码：原样返回所给的键
+        /// </summary>
+        public static string GetName(string key)
+        {
+            return key;
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using ICSharpCode.SharpZipLib;
-using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.Core;
 
 namespace ExcelPlus

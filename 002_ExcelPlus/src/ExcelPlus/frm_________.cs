@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using FlexCell;
 using System.Collections.Specialized;
 using HaierLib.Controls;
+using Stt = ExcelPlus.Ins;
 
 namespace ExcelPlus
 {

@@ -11,6 +11,9 @@ using System.Windows.Forms;
 using FlexCell;
 using Font = System.Drawing.Font;
 using IDataReader = System.Data.IDataReader;
+using Stt = ExcelPlus.Ins;
+using deg = ExcelPlus.DEG;
+using Excel服装进销存 = ExcelPlus.qweaak;
 
 namespace ExcelPlus
 {

@@ -9,12 +9,17 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using StriveEngine;
 using StriveEngine.Tcp.Server;
-using DrameLio.Main;
-using DrameLio.Dialog;
+using ExcelPlus;
+using ExcelPlus.Net;
 using FlexCell;
 using StriveEngine.Core;
 using HaierLib;
 using Microsoft.VisualBasic;
+using Stt = ExcelPlus.Ins;
+using qwert60 = ExcelPlus.Net.DatagramTypeEnum;
+using qwert56 = ExcelPlus.Net.APTypeEnum;
+using qwert75 = ExcelPlus.Net.DatagramContractHelper;
+using qwert108 = ExcelPlus.Net.UserManager;
 
 namespace DrameLio.Net
 {
@@ -57,6 +62,7 @@ namespace DrameLio.Net
             Ins.qwert83("登录成功");
 
             StartEngine();
+            ClearExpiredLogs();
         }
 
         public void Stop()
@@ -81,6 +87,10 @@ namespace DrameLio.Net
                     TcpServer.AsynMessageQueueEnabled = true;
                     TcpServer.MaxMessageSize = int.MaxValue;
                     TcpServer.Initialize();
+                    SendThread = new Thread(SendLoop) { IsBackground = true };
+                    SendThread.Start();
+                    ReceiveThread = new Thread(ReceiveLoop) { IsBackground = true };
+                    ReceiveThread.Start();
                 }
                 catch
                 {
@@ -106,7 +116,7 @@ namespace DrameLio.Net
         void OnClientConnected(IPEndPoint ipe)
         {
             {
-                qwert108.qwert115(ipe);
+                qwert108.AddLoginEndPoint(ipe);
             }
 
             Ins.qwert83(string.Format("{0} 请求接入", ipe));
@@ -118,21 +128,21 @@ namespace DrameLio.Net
 
             Datagram dg2;
 
-            qwert60 dgid = Datagram.qwert43(receivedDatagram);
-            long stamp = Datagram.qwert48(receivedDatagram);
-            short userid = Datagram.qwert46(receivedDatagram);
+            qwert60 dgid = Datagram.GetDatagramType(receivedDatagram);
+            long stamp = Datagram.GetTimestamp(receivedDatagram);
+            short userid = Datagram.GetUserBrandId(receivedDatagram);
             int siz = 0;
 
             switch (dgid)
             {
                 case qwert60.qwert62://校验请求
                     {
-                        ss = new Datagram(receivedDatagram).qwert52().Split('.');
-                        if (qwert108.qwert116(ipe, ss[0], ss[1], short.Parse(ss[2])))
+                        ss = new Datagram(receivedDatagram).GetDataAsString().Split('.');
+                        if (qwert108.ValidateLogin(ipe, ss[0], ss[1], short.Parse(ss[2])))
                         {
                             dg2 = new Datagram();
                             dg2.DatagramType = qwert60.qwert62;
-                            dg2.qwert32 = qwert56.qwert59;
+                            dg2.APType = qwert56.qwert59;
                             TcpServer.PostMessageToClient(ipe, dg2.GetBytes(), ActionTypeOnChannelIsBusy.Continue);
                             Ins.qwert83(string.Format("{0} 允许接入", ipe));
 
@@ -176,7 +186,7 @@ namespace DrameLio.Net
                 case qwert60.qwert64://上传数据
                 case qwert60.qwert66:
                     {
-                        siz = Datagram.qwert40(receivedDatagram);//终端上传的包大小
+                        siz = Datagram.ReadDatagramLength(receivedDatagram);//终端上传的包大小
                         if (siz != receivedDatagram.Length)
                         {
                             break;
@@ -186,8 +196,8 @@ namespace DrameLio.Net
                         dg2 = new Datagram();
                         dg2.Data = BitConverter.GetBytes(receivedDatagram.Length);
                         dg2.DatagramType = qwert60.qwert63;
-                        dg2.qwert32 = qwert56.qwert59;
-                        dg2.qwert38 = Datagram.qwert48(receivedDatagram);
+                        dg2.APType = qwert56.qwert59;
+                        dg2.Timestamp = Datagram.GetTimestamp(receivedDatagram);
                         TcpServer.PostMessageToClient(ipe, dg2.GetBytes(), ActionTypeOnChannelIsBusy.Continue);
 
                         //如果不存在该时间戳则入队等待插入数据库
@@ -221,11 +231,11 @@ namespace DrameLio.Net
 
         void ProcessRawDBCommand(IPEndPoint client, byte[] buffer)
         {
-            UnknownTypeEnum unknownType = Datagram.qwert45(buffer);
+            UnknownTypeEnum unknownType = Datagram.GetUnknowType(buffer);
             Datagram dg0 = new Datagram(buffer);
             ms.Position = 0;
             ms.SetLength(0);
-            ms.Write(dg0.Data, 0, Datagram.qwert50(buffer));
+            ms.Write(dg0.Data, 0, Datagram.GetDatagramLength(buffer));
             ms.Position = 0;
 
             object value=null;
@@ -533,7 +543,7 @@ namespace DrameLio.Net
                         Ins.FMain.Invoke(dg5);
 
 
-                        terminalIds = qwert108.qwert122(buffer2); // 终端Id列表
+                        terminalIds = qwert108.BytesToIds(buffer2); // 终端Id列表
                         pendingIds = new List<short>(); //附加的去0集
 
                         SentPackets.Clear();
@@ -543,7 +553,7 @@ namespace DrameLio.Net
                         for (int i = terminalIds.Count - 1; i >= 0; i--)
                         {
                             tid = terminalIds[i];
-                            switch (qwert108.qwert117(tid, out ipe))
+                            switch (qwert108.GetUserEndPoint(tid, out ipe))
                             {
                                 case 1:
                                     {
@@ -553,7 +563,7 @@ namespace DrameLio.Net
                                             break;
                                         }
 
-                                        tk = Datagram.qwert48(buffer);
+                                        tk = Datagram.GetTimestamp(buffer);
                                         siz = buffer.Length;
                                         lock (SentPackets)
                                         {
@@ -603,7 +613,7 @@ namespace DrameLio.Net
                                     {
                                         Ins.cmd.CommandText = "update zfc set end = @v2 where id = @v1";
                                         Ins.cmd.Parameters.AddWithValue("@v1", orderid);
-                                        Ins.cmd.Parameters.AddWithValue("@v2", qwert108.qwert123(pendingIds));
+                                        Ins.cmd.Parameters.AddWithValue("@v2", qwert108.IdsToBytes(pendingIds));
                                         Ins.cmd.ExecuteNonQuery();
                                     }
                                     else
@@ -669,11 +679,11 @@ namespace DrameLio.Net
                             buffer = ReceivedQueue.Dequeue();
                         }
 
-                        userid = Datagram.qwert47(buffer);
+                        userid = Datagram.GetReserved(buffer);
                         byte[] value = null;
                         if (userid == 0)
                         {
-                            value = qwert108.qwert119();
+                            value = qwert108.GetUserIdBytes();
                         }
 
                         Ins.cmd.CommandText = "insert into zfc values(null,@v1,@v2,@v3,null)";
@@ -721,7 +731,7 @@ namespace DrameLio.Net
             catch
             {
                 Ins.Port = 8686;
-                qwert108.qwert114(1, "总部");
+                qwert108.AddUser(1, "总部");
                 return true;
             }
 
@@ -735,12 +745,12 @@ namespace DrameLio.Net
 
             char[] separator = { '|' };
             string[] ss = str.Split(separator);
-            qwert108.qwert118();
+            qwert108.ClearUsers();
             foreach (string s in ss)
             {
                 try
                 {
-                    qwert108.qwert114(short.Parse(s.Substring(0, s.IndexOf('.'))), s.Substring(s.IndexOf('.') + 1));
+                    qwert108.AddUser(short.Parse(s.Substring(0, s.IndexOf('.'))), s.Substring(s.IndexOf('.') + 1));
                 }
                 catch
                 {

@@ -32,8 +32,8 @@ namespace ExcelPlus.Net
         public override void ReadFromStream(BinaryReader br)
         {
             base.ReadFromStream(br);
-            jbrid = br.ReadInt32();
             dwid = br.ReadInt32();
+            jbrid = br.ReadInt32();
             zhid = br.ReadInt32();
             ywlx = br.ReadInt32();
             xt = br.ReadInt32();

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+namespace ExcelPlus.UserControls
+{
+    /// <summary>
+    /// 录入用的表格：记录操作次数与已保存的操作次数、选中的行
+    /// </summary>
+    public class qwerh : FlexCell.Grid
+    {
+        public int OpCount { get; set; }
+
+        public int OpCountSaved { get; set; }
+
+        public List<int> SelectedRows { get; set; }
+
+        /// <summary>
+        /// 粘贴时不限制列
+        /// </summary>
+        public bool DisalbePasterLimitCol { get; set; }
+    }
+}
