@@ -11,7 +11,7 @@ namespace ExcelPlus.UserControls
 
         public int OpCountSaved { get; set; }
 
-        public List<int> SelectedRows { get; set; }
+        public new List<int> SelectedRows { get; set; }
 
         /// <summary>
         /// 粘贴时不限制列
