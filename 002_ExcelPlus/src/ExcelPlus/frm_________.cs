@@ -272,6 +272,7 @@ namespace ExcelPlus
             {
                 cmb_ck.Items.Add(Convert.ToString(Stt.reader.GetValue(0) + "."+Stt.reader.GetValue(1)));
             }
+            Stt.reader.Close();
             cmb_ck.SelectedIndexChanged += new EventHandler(cmb_ck_SelectedIndexChanged);
             if (cmb_ck.Items.Count > 0)
             {
@@ -534,6 +535,7 @@ namespace ExcelPlus
                 VarPost.Add("sj", sj.ToString("f2"));
                 byRemoteInfo = web.UploadValues("http://www.goods-data.example/admin/spzlb.php", "POST", VarPost);
             }
+            Stt.reader.Close();
         }
 
         private void txt_col_MouseDown(object sender, MouseEventArgs e)

@@ -33,7 +33,17 @@ namespace ExcelPlus
             DataTable table = new DataTable();
             Ins.cmd.CommandText = "select * from spzlb";
             Ins.reader = Ins.cmd.ExecuteReader();
-            table.Load(Ins.reader);
+            // 列不带类型，同一列可能既有数字又有文本，所以按 object 装入
+            for (int i = 0; i < Ins.reader.FieldCount; i++)
+            {
+                table.Columns.Add(Ins.reader.GetName(i), typeof(object));
+            }
+            while (Ins.reader.Read())
+            {
+                object[] values = new object[Ins.reader.FieldCount];
+                Ins.reader.GetValues(values);
+                table.Rows.Add(values);
+            }
             Ins.reader.Close();
             dataGridView1.DataSource = table;
         }

@@ -17,5 +17,17 @@ namespace ExcelPlus.UserControls
         /// 粘贴时不限制列
         /// </summary>
         public bool DisalbePasterLimitCol { get; set; }
+
+        /// <summary>
+        /// 最后一行录入了内容时在末尾添一行，供下一条录入
+        /// </summary>
+        protected override void OnCellValueChanged(System.Windows.Forms.DataGridViewCellEventArgs e)
+        {
+            base.OnCellValueChanged(e);
+            if (e.RowIndex >= 0 && e.ColumnIndex >= 0 && e.RowIndex == Rows - 2 && Cell(e.RowIndex + 1, e.ColumnIndex + 1).Text != "")
+            {
+                Rows++;
+            }
+        }
     }
 }
