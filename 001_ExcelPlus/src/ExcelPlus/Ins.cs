@@ -775,11 +775,11 @@ namespace ExcelPlus
         }
 
         /// <summary>
-        /// 建库的日期（OADate），CreateDB 写入
+        /// 建库的日期（OADate），CreateDB 写入。value 列声明为 blob，存入的 REAL 以其文本的字节读回
         /// </summary>
         public static double InstallDate
         {
-            get { return ToDouble(QuerySettingsByName("azrq")); }
+            get { return double.Parse(Encoding.UTF8.GetString((byte[])QuerySettingsByName("azrq")), System.Globalization.CultureInfo.InvariantCulture); }
         }
 
         /// <summary>
