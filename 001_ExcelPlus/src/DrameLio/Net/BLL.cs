@@ -601,6 +601,7 @@ namespace DrameLio.Net
                             SendSignal.WaitOne(10000);
                             if (SentPackets.Count > 0)
                             {
+                                lock (SentPackets)
                                 foreach (short v in SentPackets.Keys)
                                     pendingIds.Add(v);
                             }
@@ -651,7 +652,6 @@ namespace DrameLio.Net
                     continue;
                 }
 
-                SendSignal.Reset();
                 SendSignal.WaitOne();
             }
         }
@@ -701,13 +701,13 @@ namespace DrameLio.Net
                     return;
                 }
 
+                ReceiveSignal.Reset();
                 Ins.FMain.Invoke(dg);
                 if (!qwert105.qwert99)
                 {
                     SendSignal.Set();
                 }
 
-                ReceiveSignal.Reset();
                 ReceiveSignal.WaitOne();
             }
         }
