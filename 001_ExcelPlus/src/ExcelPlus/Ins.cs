@@ -314,7 +314,7 @@ namespace ExcelPlus
 
             //安装日期（OADate），关于窗口据此计算试用天数
             cmd.CommandText = "insert into pzb values(null,'azrq',@value)";
-            cmd.Parameters.AddWithValue("@value", DateTime.Now.ToOADate());
+            cmd.Parameters.AddWithValue("@value", BitConverter.GetBytes(DateTime.Now.ToOADate()));
             cmd.ExecuteNonQuery();
 
             //-----------------业务表-----------------
@@ -775,11 +775,11 @@ namespace ExcelPlus
         }
 
         /// <summary>
-        /// 建库的日期（OADate），CreateDB 写入。value 列声明为 blob，存入的 REAL 以其文本的字节读回
+        /// 建库的日期（OADate 的 8 个字节），CreateDB 写入
         /// </summary>
         public static double InstallDate
         {
-            get { return double.Parse(Encoding.UTF8.GetString((byte[])QuerySettingsByName("azrq")), System.Globalization.CultureInfo.InvariantCulture); }
+            get { return BitConverter.ToDouble((byte[])QuerySettingsByName("azrq"), 0); }
         }
 
         /// <summary>
