@@ -208,6 +208,12 @@ namespace ExcelPlus.Tests
             Assert.Equal(new[] { 2, k2 }, new[] { App.Ui(() => order.grid1.Rows), int.Parse(App.Ui(() => order.grid1.Cell(1, 1).Text)) });
             Assert.Equal("120|1", App.Ui(() => order.grid1.Cell(1, 2).Text + "|" + order.grid1.Cell(1, 3).Text));
 
+            // Delete over the POS window is forwarded through user32's PostMessage and consumed.
+            Click(App.Ui(() => F<qwerf>(App.Main.MdiChildren.OfType<qwerqh>().Single(), "btn_possy")));
+            Assert.IsType<qwerqk>(App.Ui(() => App.Main.ActiveMdiChild));
+            Assert.True((bool)App.Ui(() => Call(helper, "ProcessCmdKey", new Message(), Keys.Delete)));
+            Assert.True(App.Ui(() => App.Main.Visible && !App.Main.IsDisposed));
+
             App.Ui(() => { helper.Location = new Point(300, 200); helper.Close(); new qwerql().Show(); });
             Menu("快捷输入法");
             helper = Open<qwetx>();
