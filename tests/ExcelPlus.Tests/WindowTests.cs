@@ -208,7 +208,7 @@ namespace ExcelPlus.Tests
             Assert.Equal(new[] { 2, k2 }, new[] { App.Ui(() => order.grid1.Rows), int.Parse(App.Ui(() => order.grid1.Cell(1, 1).Text)) });
             Assert.Equal("120|1", App.Ui(() => order.grid1.Cell(1, 2).Text + "|" + order.grid1.Cell(1, 3).Text));
 
-            // Delete over the POS window is forwarded through user32's PostMessage and consumed.
+            // Delete over the POS window goes to user32's PostMessage (the stand-in posts nothing) and is consumed.
             Click(App.Ui(() => F<qwerf>(App.Main.MdiChildren.OfType<qwerqh>().Single(), "btn_possy")));
             Assert.IsType<qwerqk>(App.Ui(() => App.Main.ActiveMdiChild));
             Assert.True((bool)App.Ui(() => Call(helper, "ProcessCmdKey", new Message(), Keys.Delete)));
