@@ -10,8 +10,9 @@ using ExcelPlus;
 namespace ExcelPlus.Tests
 {
     /// <summary>
-    /// The program as Program.Main starts it, once for the whole run, in a fresh folder: its main
-    /// window runs on its own UI thread, and tests reach it through Ui().
+    /// The program as Program.Main starts it, once for the whole run, with its database in a fresh
+    /// folder and another folder as the working directory: its main window runs on its own UI
+    /// thread, and tests reach it through Ui().
     /// </summary>
     static class App
     {
@@ -39,7 +40,7 @@ namespace ExcelPlus.Tests
         {
             Folder = Path.Combine(Path.GetTempPath(), "excelplus-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
-            Environment.CurrentDirectory = Folder;
+            Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(Folder, "cwd")).FullName;
             Ins.DataBaseFile = Path.Combine(Folder, "ExcelFZServer.ini");
             Thread ui = new Thread(() => typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null));
             ui.SetApartmentState(ApartmentState.STA);

@@ -108,6 +108,13 @@ namespace ExcelPlus.Tests
             command.Parameters.Add(new Parameter { Name = "@c", Value = 5 });
             command.MapParameters();
             Assert.Equal("select * from t where a = 'O''Neil' and b = 2 and c = @c", command.CommandText);
+
+            // A name inside a longer one, or inside a value put in before, is left alone.
+            command.CommandText = "select * from t where a = @a and b = @ab";
+            command.Parameters.Add(new Parameter { Name = "@a", Value = "x @ab" });
+            command.Parameters.Add(new Parameter { Name = "@ab", Value = "y" });
+            command.MapParameters();
+            Assert.Equal("select * from t where a = 'x @ab' and b = 'y'", command.CommandText);
             command.CommandText = "select 1";
             Assert.Empty(command.Parameters);
         }

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Threading;
@@ -224,15 +225,26 @@ namespace ExcelPlus.Tests
             StringWriter captured = new StringWriter();
             try
             {
+                Console.SetOut(TextWriter.Synchronized(captured));
+                // A terminal that has not checked in is closed, and its instruction is not carried out.
+                using (Terminal stranger = new Terminal(1))
+                {
+                    stranger.Send(new Datagram("关机") { DatagramType = DatagramTypeEnum.qwert65, UserBrandId = 1 }.GetBytes());
+                    Assert.Null(stranger.Read());
+                    App.WaitFor(() => Logged(stranger.EndPoint + " 已被阻止"));
+                    Assert.DoesNotContain("ShutDown", captured.ToString());
+                }
+
                 using (Terminal t = new Terminal(1))
                 {
+                    t.CheckIn();
+                    t.Next(f => Datagram.GetDatagramType(f) == DatagramTypeEnum.qwert62);
                     t.Send(new Datagram("结转前备份") { DatagramType = DatagramTypeEnum.qwert65, UserBrandId = 1 }.GetBytes());
                     App.WaitFor(() => Directory.Exists(folder) && Directory.GetFiles(folder).Length == 1);
                     string copy = Directory.GetFiles(folder)[0];
                     App.WaitFor(() => Logged("备份到 " + copy));
                     Assert.True(new FileInfo(copy).Length > 0);
 
-                    Console.SetOut(TextWriter.Synchronized(captured));
                     t.Send(new Datagram("关机") { DatagramType = DatagramTypeEnum.qwert65, UserBrandId = 1 }.GetBytes());
                     App.WaitFor(() => captured.ToString().Contains("ShutDown"));
                 }
@@ -252,8 +264,30 @@ namespace ExcelPlus.Tests
         public void RemoteSqlRunsTransactionsCommandsScalarsAndReaders()
         {
             BinaryFormatter bf = new BinaryFormatter();
+            Func<string, byte[]> scalar = sql =>
+            {
+                MemoryStream ms = new MemoryStream();
+                bf.Serialize(ms, new ListParameters { CommandText = sql });
+                return Frame(DatagramTypeEnum.RawDBCommand, 1, NewStamp(), ms.ToArray(), UnknownTypeEnum.ExecuteScalar);
+            };
+            // A terminal that has not checked in is closed, and gets no answer.
+            using (Terminal stranger = new Terminal(1))
+            {
+                stranger.Send(scalar("select count(*) from yhmmb"));
+                Assert.Null(stranger.Read());
+                App.WaitFor(() => Logged(stranger.EndPoint + " 已被阻止"));
+            }
+            // The server reads no other type from a command's bytes.
+            MemoryStream other = new MemoryStream();
+            bf.Serialize(other, new System.Collections.Generic.List<string> { "select 1" });
+            other.Position = 0;
+            BinaryFormatter server = (BinaryFormatter)typeof(TerminalServer).GetField("bf", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Server);
+            Assert.Throws<SerializationException>(() => server.Deserialize(other));
+
             using (Terminal t = new Terminal(1))
             {
+                t.CheckIn();
+                t.Next(f => Datagram.GetDatagramType(f) == DatagramTypeEnum.qwert62);
                 Func<UnknownTypeEnum, string, object[], byte[]> run = (kind, sql, values) =>
                 {
                     byte[] body = null;
@@ -266,8 +300,8 @@ namespace ExcelPlus.Tests
                         body = ms.ToArray();
                     }
                     t.Send(Frame(DatagramTypeEnum.RawDBCommand, 1, NewStamp(), body, kind));
-                    byte[] reply = t.Next(f => true);
-                    Assert.Equal(DatagramTypeEnum.RawDBCommand, Datagram.GetDatagramType(reply));
+                    // Uploads waiting for terminal 1 may come in between once it has checked in.
+                    byte[] reply = t.Next(f => Datagram.GetDatagramType(f) == DatagramTypeEnum.RawDBCommand);
                     return reply.Skip(32).ToArray();
                 };
                 Func<byte[], object> read = b => bf.Deserialize(new MemoryStream(b));
@@ -280,7 +314,7 @@ namespace ExcelPlus.Tests
                 Assert.Equal(0, BitConverter.ToInt32(run(UnknownTypeEnum.CommitTransaction, null, null), 0));
                 Assert.True(App.Ui(() => Ins.conn.AutoCommit));
 
-                ObjectValue count = (ObjectValue)read(run(UnknownTypeEnum.ExecuteScalar, "select count(*) from remote where a = @v0", new object[] { key }));
+                ObjectValue count = (ObjectValue)read(run(UnknownTypeEnum.ExecuteScalar, "select count(*) from remote where a = @v0 and @v1 is null", new object[] { key, DBNull.Value }));
                 Assert.Equal(2L, count.Value);
                 RawData data = (RawData)read(run(UnknownTypeEnum.ExecuteReader, "select b, a from remote where a = @v0 order by b desc", new object[] { key }));
                 Assert.Equal(new[] { "甲", "乙" }, data.Values.Select(r => (string)r[0]));

@@ -254,13 +254,13 @@ namespace ExcelPlus
         }
 
         /// <summary>
-        /// This data source is relative, so it resolves against the current working directory.
+        /// Creates the tables in DataBaseFile, the file that ConnectDB opens.
         /// </summary>
         public static void CreateDB()
         {
             SQLiteConnection conn = new SQLiteConnection();
             SQLiteConnectionStringBuilder cnstr = new SQLiteConnectionStringBuilder();
-            cnstr.DataSource = "ExcelFZServer.ini";
+            cnstr.DataSource = dataBaseFile;
             cnstr.Password = "YOUR_DATABASE_PASSWORD";
             conn.ConnectionString = cnstr.ToString();
 
@@ -346,6 +346,7 @@ namespace ExcelPlus
             cmd.ExecuteNonQuery();
 
             trans.Commit();
+            conn.Dispose();
         }
 
         /// <summary>
@@ -421,7 +422,7 @@ namespace ExcelPlus
 
             try
             {
-                Version = BitConverter.ToInt32((byte[])QuerySettingsByName("version"), 0);
+                Version = Convert.ToInt32(QuerySettingsByName("version"));
             }
             catch
             {

@@ -2,6 +2,7 @@ using System;
 using System.Data.SQLite;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Text.RegularExpressions;
 
 namespace ExcelPlus
 {
@@ -50,19 +51,28 @@ namespace ExcelPlus
             Type t; 
             foreach (Parameter par in parameters)
             {
-                // Each parameter name is replaced everywhere in the text by a literal. Strings are
+                // Each parameter name is replaced in the text by a literal (see ReplaceName). Strings are
                 // quoted with inner quotes doubled: O'Neil becomes 'O''Neil'. Enums become their
                 // int value. Other types are left in place.
                 t = par.Value.GetType();
                 if (t == typeof(string))
                 {
-                    commandText = commandText.Replace(par.Name, "'" + ((string)(object)par.Value).Replace("'", "''") + "'");
+                    commandText = ReplaceName(commandText, par.Name, "'" + ((string)(object)par.Value).Replace("'", "''") + "'");
                 }
                 else if (t.IsEnum)
                 {
-                    commandText = commandText.Replace(par.Name, ((int)(object)par.Value).ToString());
+                    commandText = ReplaceName(commandText, par.Name, ((int)(object)par.Value).ToString());
                 }
             }
+        }
+
+        /// <summary>
+        /// Replaces name only where it stands whole and outside quoted literals, so a longer name
+        /// that starts with it (@v1 in @v10) and a value put in earlier stay as they are.
+        /// </summary>
+        static string ReplaceName(string text, string name, string literal)
+        {
+            return Regex.Replace(text, "'(?:[^']|'')*'|" + Regex.Escape(name) + @"(?!\w)", m => m.Value.StartsWith("'") ? m.Value : literal);
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace DrameLio.Net
 
         MemoryStream ms2 = new MemoryStream();
         MemoryStream ms = new MemoryStream();
-        BinaryFormatter bf = new BinaryFormatter();
+        BinaryFormatter bf = new BinaryFormatter() { Binder = new ListParametersBinder() };
 
         public TerminalServer()
         {
@@ -132,6 +132,14 @@ namespace DrameLio.Net
             long stamp = Datagram.GetTimestamp(receivedDatagram);
             short userid = Datagram.GetUserBrandId(receivedDatagram);
             int siz = 0;
+
+            //执行指令和数据库命令只接受已通过校验的终端
+            if ((dgid == qwert60.qwert65 || dgid == qwert60.RawDBCommand) && !qwert108.Users.Exists(u => ipe.Equals(u.IP)))
+            {
+                TcpServer.CloseClient(ipe);
+                Ins.qwert83(string.Format("{0} 已被阻止", ipe));
+                return;
+            }
 
             switch (dgid)
             {

@@ -45,12 +45,12 @@ namespace ExcelPlus.Net
         public static void AddLoginEndPoint(IPEndPoint ipe)
         {
             // A duplicate endpoint is ignored, and its first timestamp is kept.
+            Monitor.Enter(loginEndPoints);
             if (!loginEndPoints.ContainsKey(ipe))
             {
-                Monitor.Enter(loginEndPoints);
                 loginEndPoints.Add(ipe, DateTime.Now.Ticks);
-                Monitor.Exit(loginEndPoints);
             }
+            Monitor.Exit(loginEndPoints);
         }
 
         /// <summary>
@@ -63,6 +63,7 @@ namespace ExcelPlus.Net
         {
             // Succeeds only for an endpoint added earlier, with matching credentials, and with a
             // positive userId that is already in Users.
+            lock (loginEndPoints)
             if (loginEndPoints.ContainsKey(ipe))
             {
                 if (ipAccount == Ins.qwert80 && ipPassword == Ins.qwert81)
