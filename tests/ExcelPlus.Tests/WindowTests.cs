@@ -306,7 +306,7 @@ namespace ExcelPlus.Tests
             long shop = (long)Sql("select max(id) from ckzlb");
             cleanup.Add("delete from ckzlb where id = " + shop);
             cleanup.Add("delete from spkcb where ckid = " + shop);
-            cleanup.Add("delete from spzlb where sptm = 6911111111111");
+            cleanup.Add("delete from spzlb where sptm in (6911111111111, 6933333333333)");
 
             var form = OpenQuickEntry("http://127.0.0.1:" + port);
             Grid g = F<Grid>(form, "grid1");
@@ -323,13 +323,21 @@ namespace ExcelPlus.Tests
             DataGridView list = App.Ui(() => App.Main.MdiChildren.OfType<qweth>().Single().dataGridView1);
             Assert.Equal(new[] { id, id }, App.Ui(() => new[] { Convert.ToInt64(list.Rows[list.Rows.Count - 1].Cells[0].Value), Convert.ToInt64(list.CurrentRow.Cells[0].Value) }));
             Assert.Equal("旧名称", Sql("select spmc from spzlb where id = @p0", old));
+            // A barcode the service does not know is typed in by hand, and saved with the rest.
+            Assert.True(Scan(form, 3, "6933333333333").Handled);
+            App.Ui(() => g.Cell(3, 2).Text = "手填");
 
             Assert.Contains("6922222222222", App.AnswerMessageBox(() => F<Button>(form, "btn_save").PerformClick(), DialogResult.OK));
             Assert.Equal("新名称|30|60", Sql("select spmc || '|' || jj || '|' || sj from spzlb where id = @p0", old));
             Assert.Equal(1L, Sql("select count(*) from spkcb where spid = @p0 and ckid = @p1", old, shop));
+            Assert.Equal("手填", Sql("select spmc from spzlb where sptm = 6933333333333"));
 
             App.Ui(() => F<Button>(form, "button1").PerformClick());
             Assert.Contains("6944444444444|帽子|X4|顶|80.00|100.00", File.ReadAllLines(store));
+            // With the service out of reach the upload fails, and the shared command stays usable.
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:1");
+            Assert.ThrowsAny<Exception>(() => App.Ui(() => F<Button>(form, "button1").PerformClick()));
+            Assert.Equal("手填", Sql("select spmc from spzlb where sptm = 6933333333333"));
         }
     }
 }

@@ -365,6 +365,10 @@ namespace ExcelPlus
             }
             else
             {
+                if (!changedRows.Contains(curRow))
+                {
+                    changedRows.Add(curRow);
+                }
                 grid1.SelectionStart = 0;
                 grid1.SelectionLength = (short)grid1.ActiveCell.Text.Length;
                 e.Handled = true;
@@ -519,23 +523,29 @@ namespace ExcelPlus
         {
             Stt.cmd.CommandText = "select sptm,spmc,ggxh,dw,jj,sj from spzlb where id>10";
             Stt.reader = Stt.cmd.ExecuteReader();
-            while (Stt.reader.Read())
+            try
             {
-                VarPost.Clear();
-                VarPost.Add("type", "upload");
-                VarPost.Add("sptm", Convert.ToString(Stt.reader.GetValue(0)));
-                VarPost.Add("spmc", Convert.ToString(Stt.reader.GetValue(1)));
-                VarPost.Add("ggxh", Convert.ToString(Stt.reader.GetValue(2)));
-                VarPost.Add("dw", Convert.ToString(Stt.reader.GetValue(3)));
-                double jj;
-                double sj;
-                double.TryParse(Convert.ToString(Stt.reader.GetValue(4)), out jj);
-                double.TryParse(Convert.ToString(Stt.reader.GetValue(5)), out sj);
-                VarPost.Add("jj", (sj * 0.8).ToString("f2"));
-                VarPost.Add("sj", sj.ToString("f2"));
-                byRemoteInfo = web.UploadValues("http://www.goods-data.example/admin/spzlb.php", "POST", VarPost);
+                while (Stt.reader.Read())
+                {
+                    VarPost.Clear();
+                    VarPost.Add("type", "upload");
+                    VarPost.Add("sptm", Convert.ToString(Stt.reader.GetValue(0)));
+                    VarPost.Add("spmc", Convert.ToString(Stt.reader.GetValue(1)));
+                    VarPost.Add("ggxh", Convert.ToString(Stt.reader.GetValue(2)));
+                    VarPost.Add("dw", Convert.ToString(Stt.reader.GetValue(3)));
+                    double jj;
+                    double sj;
+                    double.TryParse(Convert.ToString(Stt.reader.GetValue(4)), out jj);
+                    double.TryParse(Convert.ToString(Stt.reader.GetValue(5)), out sj);
+                    VarPost.Add("jj", (sj * 0.8).ToString("f2"));
+                    VarPost.Add("sj", sj.ToString("f2"));
+                    byRemoteInfo = web.UploadValues("http://www.goods-data.example/admin/spzlb.php", "POST", VarPost);
+                }
             }
-            Stt.reader.Close();
+            finally
+            {
+                Stt.reader.Close();
+            }
         }
 
         private void txt_col_MouseDown(object sender, MouseEventArgs e)
@@ -545,7 +555,11 @@ namespace ExcelPlus
 
         private void txt_col_TextChanged(object sender, EventArgs e)
         {
-            int.TryParse(txt_col.Text.Trim(), out pcol);
+            int col;
+            if (int.TryParse(txt_col.Text.Trim(), out col) && col > 0 && col < grid1.Cols)
+            {
+                pcol = col;
+            }
         }
     }
 }

@@ -28,6 +28,7 @@ namespace ExcelPlus
             {
                 components.Dispose();
             }
+            qweaak.ColorChanged -= new System.EventHandler(Theme_ColorChanged);
             base.Dispose(disposing);
         }
 

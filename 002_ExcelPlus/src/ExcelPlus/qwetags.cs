@@ -115,11 +115,11 @@ namespace ExcelPlus
                 this.button_register.BringToFront();
             }
             // The labels are AutoSize, so these widths hold only after the Text assignments above.
-            // RegName sits inside groupBox1 and is centred on it, while the other two are centred
-            // on the form.
+            // RegName and RegState sit inside groupBox1 and are centred on it, while Version is
+            // centred on the form.
             int num2 = this.groupBox1.Width - this.label_RegName.Width;
             this.label_RegName.Location = new Point(num2 / 2, this.label_RegName.Location.Y);
-            num2 = base.ClientRectangle.Width - this.label_RegState.Width;
+            num2 = this.groupBox1.Width - this.label_RegState.Width;
             this.label_RegState.Location = new Point(num2 / 2, this.label_RegState.Location.Y);
             num2 = base.ClientSize.Width - this.label_Version.Width;
             this.label_Version.Location = new Point(num2 / 2, this.label_Version.Location.Y);

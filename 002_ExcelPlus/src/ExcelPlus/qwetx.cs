@@ -521,7 +521,7 @@ namespace ExcelPlus
         {
             // This packs the position in the form that the Load handler unpacks, with X in the
             // high 16 bits and Y in the low 16 bits.
-            Ins.InputHelperLocation = (Location.X << 16) + Location.Y;
+            Ins.InputHelperLocation = (Location.X << 16) + (ushort)Location.Y;
         }
 
         protected override void Dispose(bool disposing)
