@@ -52,7 +52,7 @@ namespace ExcelPlus
         /// <summary>
         /// FMain must be assigned before this is called, or a NullReferenceException is thrown.
         /// </summary>
-        public static void qwert83(string s)
+        public static void Log(string s)
         {
             FMain.SetListBox(s);
         }
@@ -61,18 +61,18 @@ namespace ExcelPlus
         /// Invoke runs the message box on the UI thread and blocks the caller until the box is
         /// dismissed.
         /// </summary>
-        public static void qwert82(string s)
+        public static void ShowMessage(string s)
         {
-            DEG d = () => { MessageBox.Show(FMain, s, qwerty.a); };
+            DEG d = () => { MessageBox.Show(FMain, s, Application.ProductName); };
 
             FMain.Invoke(d);
         }
 
         public static short Port { get; set; }
 
-        public static string qwert80 { get; set; }
+        public static string Account { get; set; }
 
-        public static string qwert81 { get; set; }
+        public static string Password { get; set; }
 
         public static string StringRegInfo
         {
@@ -330,7 +330,7 @@ namespace ExcelPlus
             cmd.CommandText = "create table if not exists ckzlb(id INTEGER PRIMARY KEY AUTOINCREMENT,ckmc)";
             cmd.ExecuteNonQuery();
 
-            //YHMMB = YongHuMiMaBiao，qx 为 qwern.TranslateToAuts 读取的权限列表
+            //YHMMB = YongHuMiMaBiao，qx 为 Operator.TranslateToAuts 读取的权限列表
             cmd.CommandText = "create table if not exists yhmmb(id INTEGER PRIMARY KEY AUTOINCREMENT,xm,mm,qx blob)";
             cmd.ExecuteNonQuery();
 
@@ -342,7 +342,7 @@ namespace ExcelPlus
             cmd.CommandText = "insert into yhmmb(xm,mm,qx) values(@xm,@mm,@qx)";
             cmd.Parameters.AddWithValue("@xm", "管理员");
             cmd.Parameters.AddWithValue("@mm", "");
-            cmd.Parameters.AddWithValue("@qx", qwern.TranslateToBytes(new List<string> { "销售订货单", "销售出库单", "POS销售", "商品库存", "销售退货单", "销售收款单" }));
+            cmd.Parameters.AddWithValue("@qx", Operator.TranslateToBytes(new List<string> { "销售订货单", "销售出库单", "POS销售", "商品库存", "销售退货单", "销售收款单" }));
             cmd.ExecuteNonQuery();
 
             trans.Commit();
@@ -440,7 +440,7 @@ namespace ExcelPlus
 
             try
             {
-                qwert80 = Encoding.UTF8.GetString((byte[])QuerySettingsByName("ipzh"));
+                Account = Encoding.UTF8.GetString((byte[])QuerySettingsByName("ipzh"));
             }
             catch
             {
@@ -448,7 +448,7 @@ namespace ExcelPlus
 
             try
             {
-                qwert81 = Encoding.UTF8.GetString((byte[])QuerySettingsByName("ipmm"));
+                Password = Encoding.UTF8.GetString((byte[])QuerySettingsByName("ipmm"));
             }
             catch
             {
@@ -733,11 +733,11 @@ namespace ExcelPlus
         /// <summary>
         /// 激活已打开的 id 窗口，没有时返回 false
         /// </summary>
-        public static bool BringMdiFormToFront(qwerqi id)
+        public static bool BringMdiFormToFront(WindowId id)
         {
             foreach (Form form in FMain.MdiChildren)
             {
-                if (form is qweaar && ((qweaar)form).Id == id)
+                if (form is MdiChildForm && ((MdiChildForm)form).Id == id)
                 {
                     form.Activate();
                     return true;

@@ -20,7 +20,7 @@ namespace ExcelPlus
             //检测是否存在
             if (CheckProcess("Excel服装服务器"))
             {
-                MessageBox.Show("Excel服装服务器程序已经正在运行！\r同一个公司网络里只能有一个Excel服装服务器程序在运行。\r您不能在一台或多台电脑上同时运行多个Excel服装服务器程序，否则将导致数据传输错误！", qwerty.a,MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show("Excel服装服务器程序已经正在运行！\r同一个公司网络里只能有一个Excel服装服务器程序在运行。\r您不能在一台或多台电脑上同时运行多个Excel服装服务器程序，否则将导致数据传输错误！", Application.ProductName,MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 Application.Exit();
             }
             else

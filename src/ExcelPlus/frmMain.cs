@@ -22,18 +22,18 @@ namespace ExcelPlus
             lbl_login = new Label { Dock = DockStyle.Bottom, Height = 20, TextAlign = ContentAlignment.MiddleLeft, Text = "操作员：" };
             menuStrip1 = new MenuStrip();
             menuStrip1.Items.Add("系统设置", null, (s, e) => new frmSettings().ShowDialog(this));
-            menuStrip1.Items.Add("更换操作员", null, (s, e) => new qwerqwr().ShowDialog(this));
-            menuStrip1.Items.Add("销售", null, (s, e) => { if (!Ins.BringMdiFormToFront(qwerqi.nav销售)) new qwerqh().Show(); });
-            menuStrip1.Items.Add("商品资料", null, (s, e) => { if (!Ins.BringMdiFormToFront(qwerqi.pic商品资料)) new qweth().Show(); });
-            menuStrip1.Items.Add("快捷输入法", null, (s, e) => new qwetx().Show(this));
-            menuStrip1.Items.Add("关于", null, (s, e) => new qwetags().ShowDialog(this));
+            menuStrip1.Items.Add("更换操作员", null, (s, e) => new frmChangeOperator().ShowDialog(this));
+            menuStrip1.Items.Add("销售", null, (s, e) => { if (!Ins.BringMdiFormToFront(WindowId.nav销售)) new frmSales().Show(); });
+            menuStrip1.Items.Add("商品资料", null, (s, e) => { if (!Ins.BringMdiFormToFront(WindowId.pic商品资料)) new frmProducts().Show(); });
+            menuStrip1.Items.Add("快捷输入法", null, (s, e) => new frmInputHelper().Show(this));
+            menuStrip1.Items.Add("关于", null, (s, e) => new frmAbout().ShowDialog(this));
             IsMdiContainer = true;
             Controls.Add(lst_log);
             Controls.Add(lbl_login);
             Controls.Add(menuStrip1);
             MainMenuStrip = menuStrip1;
             ClientSize = new Size(1000, 700);
-            Text = qwerty.a;
+            Text = Application.ProductName;
             Load += frmMain_Load;
             FormClosing += (s, e) => server.Stop();
         }
@@ -41,7 +41,7 @@ namespace ExcelPlus
         private void frmMain_Load(object sender, EventArgs e)
         {
             Ins.FMain = this;
-            qweaak.SetThemeColor(Color.RoyalBlue);
+            Theme.SetThemeColor(Color.RoyalBlue);
             if (!File.Exists(Ins.DataBaseFile))
             {
                 Ins.CreateDB();

@@ -25,7 +25,7 @@ namespace ExcelPlus
 
         internal void btn_ok_Click(object sender, EventArgs e)
         {
-            MessageBox.Show(this, "注册码无效！", qwerty.a, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            MessageBox.Show(this, "注册码无效！", Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
     }
 }

@@ -34,7 +34,7 @@ namespace ExcelPlus.Tests
             App.Main.EndInvoke(call);
         }
 
-        static IAsyncResult OpenAbout(out qwetags about)
+        static IAsyncResult OpenAbout(out frmAbout about)
         {
             MenuStrip menu = Field<MenuStrip>(App.Main, "menuStrip1");
             return Open(() => menu.Items.Cast<ToolStripItem>().First(i => i.Text == "关于").PerformClick(), out about);
@@ -43,7 +43,7 @@ namespace ExcelPlus.Tests
         /// <summary>
         /// The state shown: label_RegState, label_RegName, and whether 注册 is in front of 帮助.
         /// </summary>
-        static Tuple<string, string, bool> Shown(qwetags about)
+        static Tuple<string, string, bool> Shown(frmAbout about)
         {
             return App.Ui(() => Tuple.Create(Field<Label>(about, "label_RegState").Text, Field<Label>(about, "label_RegName").Text,
                 about.Controls.GetChildIndex(Field<Button>(about, "button_register")) < about.Controls.GetChildIndex(Field<Button>(about, "btn_help"))));
@@ -61,7 +61,7 @@ namespace ExcelPlus.Tests
         [Fact]
         public void AboutFromTheMenuShowsTheTrialStateOnANewDatabase()
         {
-            qwetags about;
+            frmAbout about;
             IAsyncResult call = OpenAbout(out about);
             try
             {
@@ -92,7 +92,7 @@ namespace ExcelPlus.Tests
             {
                 App.Ui(() => { Ins.WriteSettings("zcm", "205abcdeXYZ"); Ins.ReadSettings(); });
                 Assert.Equal("XYZ", Ins.RegCode);
-                qwetags about;
+                frmAbout about;
                 IAsyncResult call = OpenAbout(out about);
                 var shown = Shown(about);
                 Close(about, call);
@@ -128,7 +128,7 @@ namespace ExcelPlus.Tests
         public void RegisterDialogRefusesEveryCodeAndWritesNothing()
         {
             string before = Pzb();
-            qwetags about;
+            frmAbout about;
             IAsyncResult call = OpenAbout(out about);
             try
             {

@@ -173,7 +173,7 @@ namespace ExcelPlus.Tests
                         grid.Cell(r + 1, c + 1).Text = rows[r][c];
                     }
                 }
-                return new qwetagj().Group(1, 5, grid, 1, 2, 3, 4).ToDictionary(p => p.Key, p => new[] { p.Value.sl, p.Value.je, p.Value.zke });
+                return new GoodsGrouper().Group(1, 5, grid, 1, 2, 3, 4).ToDictionary(p => p.Key, p => new[] { p.Value.sl, p.Value.je, p.Value.zke });
             });
             Assert.Equal(new[] { 7, 8 }, groups.Keys.OrderBy(k => k));
             Assert.Equal(new[] { 5, 15, 1.5 }, groups[7]);
@@ -218,7 +218,7 @@ namespace ExcelPlus.Tests
         {
             // Title band SteelBlue from (18, 8), 364 wide and 30 high; the first row's rule at
             // y = 8 + 30 + 23 = 61 and the label cell's right divider at x = 18 + itemWidth.
-            foreach (var panel in new[] { Tuple.Create((Func<Control>)(() => new AddClubPanel()), 80), Tuple.Create((Func<Control>)(() => new qweaas()), 88) })
+            foreach (var panel in new[] { Tuple.Create((Func<Control>)(() => new AddClubPanel()), 80), Tuple.Create((Func<Control>)(() => new ProductPanel()), 88) })
             {
                 int[] argb = App.Ui(() =>
                 {

@@ -76,7 +76,7 @@ namespace ExcelPlus.Tests
 
             public void CheckIn(string password = Password, short? id = null)
             {
-                Send(new Datagram(Account + "." + password + "." + (id ?? Id)) { DatagramType = DatagramTypeEnum.qwert62, UserBrandId = Id }.GetBytes());
+                Send(new Datagram(Account + "." + password + "." + (id ?? Id)) { DatagramType = DatagramTypeEnum.CheckIn, UserBrandId = Id }.GetBytes());
             }
 
             bool Fill(byte[] buffer, int offset)
@@ -98,9 +98,9 @@ namespace ExcelPlus.Tests
                         Buffer.BlockCopy(head, 0, frame, 0, 32);
                         if (!Fill(frame, 32)) break;
                         DatagramTypeEnum type = Datagram.GetDatagramType(frame);
-                        if (type == DatagramTypeEnum.qwert64 || type == DatagramTypeEnum.qwert66)
+                        if (type == DatagramTypeEnum.Upload || type == DatagramTypeEnum.Upload2)
                         {
-                            Send(Frame(DatagramTypeEnum.qwert63, Id, Datagram.GetTimestamp(frame), BitConverter.GetBytes(frame.Length)));
+                            Send(Frame(DatagramTypeEnum.Ack, Id, Datagram.GetTimestamp(frame), BitConverter.GetBytes(frame.Length)));
                         }
                         frames.Add(frame);
                     }
@@ -129,7 +129,7 @@ namespace ExcelPlus.Tests
                 }
             }
 
-            public byte[] AckOf(long ticks) => Next(f => Datagram.GetDatagramType(f) == DatagramTypeEnum.qwert63 && Datagram.GetTimestamp(f) == ticks);
+            public byte[] AckOf(long ticks) => Next(f => Datagram.GetDatagramType(f) == DatagramTypeEnum.Ack && Datagram.GetTimestamp(f) == ticks);
 
             public void Dispose() => tcp.Close();
         }
@@ -141,8 +141,8 @@ namespace ExcelPlus.Tests
             {
                 t.CheckIn();
                 byte[] reply = t.Next(f => true);
-                Assert.Equal(DatagramTypeEnum.qwert62, Datagram.GetDatagramType(reply));
-                Assert.Equal(APTypeEnum.qwert59, Datagram.GetAPType(reply));
+                Assert.Equal(DatagramTypeEnum.CheckIn, Datagram.GetDatagramType(reply));
+                Assert.Equal(APTypeEnum.Server, Datagram.GetAPType(reply));
                 App.WaitFor(() => Logged(t.EndPoint + " 允许接入"));
             }
             foreach (Action<Terminal> wrong in new Action<Terminal>[] { t => t.CheckIn("bad"), t => t.CheckIn(Password, 99) })
@@ -165,13 +165,13 @@ namespace ExcelPlus.Tests
             using (Terminal b = new Terminal(2))
             {
                 a.CheckIn();
-                a.Next(f => Datagram.GetDatagramType(f) == DatagramTypeEnum.qwert62);
+                a.Next(f => Datagram.GetDatagramType(f) == DatagramTypeEnum.CheckIn);
                 long ticks = NewStamp();
-                byte[] upload = Frame(DatagramTypeEnum.qwert64, 1, ticks, Encoding.UTF8.GetBytes("销售单 1"));
+                byte[] upload = Frame(DatagramTypeEnum.Upload, 1, ticks, Encoding.UTF8.GetBytes("销售单 1"));
                 a.Send(upload);
 
                 byte[] ack = a.AckOf(ticks);
-                Assert.Equal(APTypeEnum.qwert59, Datagram.GetAPType(ack));
+                Assert.Equal(APTypeEnum.Server, Datagram.GetAPType(ack));
                 Assert.Equal(upload.Length, BitConverter.ToInt32(ack, 32));
                 a.Next(f => f.SequenceEqual(upload));
 
@@ -190,20 +190,20 @@ namespace ExcelPlus.Tests
             using (Terminal t = new Terminal(1))
             {
                 long bad = NewStamp(), twice = NewStamp(), last = NewStamp();
-                byte[] wrong = Frame(DatagramTypeEnum.qwert66, 1, bad, new byte[8]);
+                byte[] wrong = Frame(DatagramTypeEnum.Upload2, 1, bad, new byte[8]);
                 BitConverter.GetBytes(wrong.Length + 4).CopyTo(wrong, 0);
                 // The engine frames by the length field, so only a direct call can hand over such a packet.
                 typeof(TerminalServer).GetMethod("OnMessageReceived", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Server, new object[] { t.EndPoint, wrong });
 
-                byte[] upload = Frame(DatagramTypeEnum.qwert66, 1, twice, new byte[] { 1, 2, 3 });
-                byte[] next = Frame(DatagramTypeEnum.qwert66, 1, last, new byte[] { 4 });
+                byte[] upload = Frame(DatagramTypeEnum.Upload2, 1, twice, new byte[] { 1, 2, 3 });
+                byte[] next = Frame(DatagramTypeEnum.Upload2, 1, last, new byte[] { 4 });
                 t.Send(upload);
                 t.Send(upload);
                 t.Send(next);
                 foreach (long ticks in new[] { twice, twice, last })
                 {
                     byte[] ack = t.Next(f => true);
-                    Assert.Equal(DatagramTypeEnum.qwert63, Datagram.GetDatagramType(ack));
+                    Assert.Equal(DatagramTypeEnum.Ack, Datagram.GetDatagramType(ack));
                     Assert.Equal(ticks, Datagram.GetTimestamp(ack));
                 }
 
@@ -229,7 +229,7 @@ namespace ExcelPlus.Tests
                 // A terminal that has not checked in is closed, and its instruction is not carried out.
                 using (Terminal stranger = new Terminal(1))
                 {
-                    stranger.Send(new Datagram("关机") { DatagramType = DatagramTypeEnum.qwert65, UserBrandId = 1 }.GetBytes());
+                    stranger.Send(new Datagram("关机") { DatagramType = DatagramTypeEnum.Instruction, UserBrandId = 1 }.GetBytes());
                     Assert.Null(stranger.Read());
                     App.WaitFor(() => Logged(stranger.EndPoint + " 已被阻止"));
                     Assert.DoesNotContain("ShutDown", captured.ToString());
@@ -238,14 +238,14 @@ namespace ExcelPlus.Tests
                 using (Terminal t = new Terminal(1))
                 {
                     t.CheckIn();
-                    t.Next(f => Datagram.GetDatagramType(f) == DatagramTypeEnum.qwert62);
-                    t.Send(new Datagram("结转前备份") { DatagramType = DatagramTypeEnum.qwert65, UserBrandId = 1 }.GetBytes());
+                    t.Next(f => Datagram.GetDatagramType(f) == DatagramTypeEnum.CheckIn);
+                    t.Send(new Datagram("结转前备份") { DatagramType = DatagramTypeEnum.Instruction, UserBrandId = 1 }.GetBytes());
                     App.WaitFor(() => Directory.Exists(folder) && Directory.GetFiles(folder).Length == 1);
                     string copy = Directory.GetFiles(folder)[0];
                     App.WaitFor(() => Logged("备份到 " + copy));
                     Assert.True(new FileInfo(copy).Length > 0);
 
-                    t.Send(new Datagram("关机") { DatagramType = DatagramTypeEnum.qwert65, UserBrandId = 1 }.GetBytes());
+                    t.Send(new Datagram("关机") { DatagramType = DatagramTypeEnum.Instruction, UserBrandId = 1 }.GetBytes());
                     App.WaitFor(() => captured.ToString().Contains("ShutDown"));
                 }
             }
@@ -287,7 +287,7 @@ namespace ExcelPlus.Tests
             using (Terminal t = new Terminal(1))
             {
                 t.CheckIn();
-                t.Next(f => Datagram.GetDatagramType(f) == DatagramTypeEnum.qwert62);
+                t.Next(f => Datagram.GetDatagramType(f) == DatagramTypeEnum.CheckIn);
                 Func<UnknownTypeEnum, string, object[], byte[]> run = (kind, sql, values) =>
                 {
                     byte[] body = null;
@@ -358,7 +358,7 @@ namespace ExcelPlus.Tests
             BitConverter.GetBytes(32).CopyTo(header, 0);
             Assert.Equal(0, helper.ParseMessageBodyLength(header));
 
-            byte[] frame = Frame(DatagramTypeEnum.qwert64, 3, 5, Encoding.ASCII.GetBytes("abcdefghij"));
+            byte[] frame = Frame(DatagramTypeEnum.Upload, 3, 5, Encoding.ASCII.GetBytes("abcdefghij"));
             Assert.Equal(10, helper.ParseMessageBodyLength(frame));
             Datagram cut = new Datagram(frame.Take(38).ToArray());
             Assert.Equal("abcdef", cut.GetDataAsString());

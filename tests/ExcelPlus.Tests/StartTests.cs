@@ -50,11 +50,11 @@ namespace ExcelPlus.Tests
                 settings.txt_dkh.Text = "9000";
                 settings.txt_bfsjkml.Text = Path.Combine(App.Folder, "backup");
                 settings.btn_ok_Click(null, null);
-                Ins.qwert80 = Ins.qwert81 = Ins.BackupDataFolder = null;
+                Ins.Account = Ins.Password = Ins.BackupDataFolder = null;
                 Ins.ReadSettings();
             });
-            Assert.Equal("shop", Ins.qwert80);
-            Assert.Equal("secret", Ins.qwert81);
+            Assert.Equal("shop", Ins.Account);
+            Assert.Equal("secret", Ins.Password);
             Assert.Equal(Path.Combine(App.Folder, "backup"), Ins.BackupDataFolder);
             Assert.Equal(9000, Ins.ReadInt32("dkh"));
         }

@@ -23,9 +23,9 @@ namespace ExcelPlus.Tests
     public class WindowTests : IDisposable
     {
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
-        readonly int opId = qwern.Id;
-        readonly string opName = qwern.Name;
-        readonly List<string> opAuts = qwern.Authorities;
+        readonly int opId = Operator.Id;
+        readonly string opName = Operator.Name;
+        readonly List<string> opAuts = Operator.Authorities;
         readonly string login = App.Ui(() => App.Main.lbl_login.Text);
         readonly List<string> cleanup = new List<string>();
         // Mono reads http_proxy once, at the program's first request (the login), so the run's proxy
@@ -74,9 +74,9 @@ namespace ExcelPlus.Tests
             App.Ui(() =>
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != App.Main).OrderBy(f => !f.Modal).ToList()) f.Close();
-                qwern.Id = opId;
-                qwern.Name = opName;
-                qwern.Authorities = opAuts;
+                Operator.Id = opId;
+                Operator.Name = opName;
+                Operator.Authorities = opAuts;
                 App.Main.lbl_login.Text = login;
             });
             cleanup.AsEnumerable().Reverse().ToList().ForEach(s => Sql(s));
@@ -87,12 +87,12 @@ namespace ExcelPlus.Tests
         public void AuthoritiesBlobRoundTripsAndTruncationThrows()
         {
             var auts = new List<string> { "销售订货单", "POS销售" };
-            byte[] blob = qwern.TranslateToBytes(auts);
-            Assert.Equal(auts, qwern.TranslateToAuts(blob));
+            byte[] blob = Operator.TranslateToBytes(auts);
+            Assert.Equal(auts, Operator.TranslateToAuts(blob));
             Assert.Equal(4 + 4 + 15 + 4 + 9, blob.Length);
-            Assert.Empty(qwern.TranslateToAuts(null));
-            Assert.Throws<EndOfStreamException>(() => qwern.TranslateToAuts(blob.Take(blob.Length - 1).ToArray()));
-            Assert.Throws<EndOfStreamException>(() => qwern.TranslateToAuts(new byte[] { 1, 0 }));
+            Assert.Empty(Operator.TranslateToAuts(null));
+            Assert.Throws<EndOfStreamException>(() => Operator.TranslateToAuts(blob.Take(blob.Length - 1).ToArray()));
+            Assert.Throws<EndOfStreamException>(() => Operator.TranslateToAuts(new byte[] { 1, 0 }));
         }
 
         [Fact]
@@ -105,44 +105,44 @@ namespace ExcelPlus.Tests
         [Fact]
         public void HsbWrapsHueAndClampsSaturationAndBrightness()
         {
-            var c = new qwetagz(-10m, 1.5m, -0.2m);
+            var c = new HsbColor(-10m, 1.5m, -0.2m);
             Assert.Equal(new[] { 350m, 1m, 0m }, new[] { c.Hue, c.Saturation, c.Brightness });
-            Assert.Equal(10m, new qwetagz(370m, 0.5m, 0.5m).Hue);
-            Assert.Equal(Color.White.ToArgb(), new qwetagz(0m, 0m, 1.249m).ToRGB().ToArgb());
-            Color back = new qwetagz(Color.RoyalBlue).ToRGB();
+            Assert.Equal(10m, new HsbColor(370m, 0.5m, 0.5m).Hue);
+            Assert.Equal(Color.White.ToArgb(), new HsbColor(0m, 0m, 1.249m).ToRGB().ToArgb());
+            Color back = new HsbColor(Color.RoyalBlue).ToRGB();
             Assert.True(Math.Abs(back.R - 65) + Math.Abs(back.G - 105) + Math.Abs(back.B - 225) <= 2, back.ToString());
         }
 
         [Fact]
         public void ThemeColourReachesThePaletteAndAnOpenLoginDialog()
         {
-            qwerqwr dialog = Open<qwerqwr>(() => Menu("更换操作员"));
-            Color light = qweaak.C_浅色调;
+            frmChangeOperator dialog = Open<frmChangeOperator>(() => Menu("更换操作员"));
+            Color light = Theme.C_浅色调;
             try
             {
-                App.Ui(() => qweaak.SetThemeColor(Color.SeaGreen));
-                Assert.Equal(Color.SeaGreen, qweaak.C_主色调);
-                Assert.NotEqual(light, qweaak.C_浅色调);
-                Assert.True(Math.Abs(qweaak.C_浅色调.GetHue() - Color.SeaGreen.GetHue()) < 3 && Math.Abs(qweaak.C_浅色调.GetBrightness() - 0.9) < 0.01);
+                App.Ui(() => Theme.SetThemeColor(Color.SeaGreen));
+                Assert.Equal(Color.SeaGreen, Theme.C_主色调);
+                Assert.NotEqual(light, Theme.C_浅色调);
+                Assert.True(Math.Abs(Theme.C_浅色调.GetHue() - Color.SeaGreen.GetHue()) < 3 && Math.Abs(Theme.C_浅色调.GetBrightness() - 0.9) < 0.01);
                 Assert.Equal(Color.SeaGreen, App.Ui(() => F<Label>(dialog, "label3").BackColor));
-                Assert.Equal(qweaak.C_浅色调, App.Ui(() => dialog.BackColor));
+                Assert.Equal(Theme.C_浅色调, App.Ui(() => dialog.BackColor));
             }
             finally
             {
-                App.Ui(() => qweaak.SetThemeColor(Color.RoyalBlue));
+                App.Ui(() => Theme.SetThemeColor(Color.RoyalBlue));
             }
         }
 
         [Fact]
         public void ChangeOperatorChecksChoiceAndPasswordThenAppliesTheUser()
         {
-            Sql("insert into yhmmb(xm,mm,qx) values(@p0,@p1,@p2)", "店员甲", "123", qwern.TranslateToBytes(new List<string> { "销售出库单" }));
+            Sql("insert into yhmmb(xm,mm,qx) values(@p0,@p1,@p2)", "店员甲", "123", Operator.TranslateToBytes(new List<string> { "销售出库单" }));
             int id = App.Ui(() => Ins.Last_Insert_RowID());
             cleanup.Add("delete from yhmmb where id = " + id);
             Menu("销售");
-            qwerqh panel = App.Ui(() => App.Main.MdiChildren.OfType<qwerqh>().Single());
+            frmSales panel = App.Ui(() => App.Main.MdiChildren.OfType<frmSales>().Single());
 
-            qwerqwr dialog = Open<qwerqwr>(() => Menu("更换操作员"));
+            frmChangeOperator dialog = Open<frmChangeOperator>(() => Menu("更换操作员"));
             var user = F<ComboBox>(dialog, "cmb_user");
             var password = F<TextBox>(dialog, "txt_password");
             var ok = F<Button>(dialog, "btn_login");
@@ -152,32 +152,32 @@ namespace ExcelPlus.Tests
 
             App.Ui(() => { user.SelectedItem = user.Items.Cast<UserPassword>().Single(u => u.Id == id); password.Text = "12"; });
             Assert.Contains("密码错误，请重新输入密码！", App.AnswerMessageBox(() => ok.PerformClick(), DialogResult.OK));
-            Assert.True(App.Ui(() => dialog.Visible) && qwern.Id != id);
+            Assert.True(App.Ui(() => dialog.Visible) && Operator.Id != id);
 
             App.Ui(() => { password.Text = "123"; ok.PerformClick(); });
             App.WaitFor(() => App.Ui(() => !dialog.Visible));
-            Assert.Equal(new object[] { id, "店员甲", "销售出库单" }, new object[] { qwern.Id, qwern.Name, string.Join(",", qwern.Authorities) });
+            Assert.Equal(new object[] { id, "店员甲", "销售出库单" }, new object[] { Operator.Id, Operator.Name, string.Join(",", Operator.Authorities) });
             Assert.Equal("操作员：店员甲", App.Ui(() => App.Main.lbl_login.Text));
-            Assert.True(App.Ui(() => F<qwerf>(panel, "btn_xsckd").Enabled && !F<qwerf>(panel, "btn_xsdhd").Enabled));
+            Assert.True(App.Ui(() => F<ImageButton>(panel, "btn_xsckd").Enabled && !F<ImageButton>(panel, "btn_xsdhd").Enabled));
         }
 
         [Fact]
         public void SalesPanelEnablesButtonsByAuthorityAndOpensOneWindowPerId()
         {
-            qwern.Authorities = new List<string> { "销售订货单", "商品库存" };
+            Operator.Authorities = new List<string> { "销售订货单", "商品库存" };
             Menu("销售");
-            qwerqh panel = App.Ui(() => App.Main.MdiChildren.OfType<qwerqh>().Single());
+            frmSales panel = App.Ui(() => App.Main.MdiChildren.OfType<frmSales>().Single());
             string[] buttons = { "btn_xsdhd", "btn_xsckd", "btn_possy", "btn_spkc", "btn_xsthd", "btn_xsskd" };
-            Assert.Equal(new[] { true, false, false, true, false, false }, App.Ui(() => buttons.Select(b => F<qwerf>(panel, b).Enabled).ToArray()));
+            Assert.Equal(new[] { true, false, false, true, false, false }, App.Ui(() => buttons.Select(b => F<ImageButton>(panel, b).Enabled).ToArray()));
 
-            Click(F<qwerf>(panel, "btn_xsdhd"));
-            Click(F<qwerf>(panel, "btn_spkc"));
+            Click(F<ImageButton>(panel, "btn_xsdhd"));
+            Click(F<ImageButton>(panel, "btn_spkc"));
             Assert.Equal("商品库存", App.Ui(() => App.Main.ActiveMdiChild.Text));
-            Click(F<qwerf>(panel, "btn_xsdhd"));
-            Form order = App.Ui(() => App.Main.MdiChildren.OfType<qwetm>().Single());
+            Click(F<ImageButton>(panel, "btn_xsdhd"));
+            Form order = App.Ui(() => App.Main.MdiChildren.OfType<frmSalesOrder>().Single());
             Assert.Equal("销售订单", order.Text);
             Assert.Same(order, App.Ui(() => App.Main.ActiveMdiChild));
-            Assert.Single(App.Ui(() => App.Main.MdiChildren.OfType<qwetf>().ToList()));
+            Assert.Single(App.Ui(() => App.Main.MdiChildren.OfType<frmStock>().ToList()));
         }
 
         [Fact]
@@ -187,10 +187,10 @@ namespace ExcelPlus.Tests
             Product("彪马", "卫衣", "件", "K1", "蓝", "M", "6900000000012", 50, 99);
             int k2 = Product("彪马", "卫衣", "件", "K2", "红", "L", "6900000000013", 60, 120);
             Menu("销售");
-            Click(App.Ui(() => F<qwerf>(App.Main.MdiChildren.OfType<qwerqh>().Single(), "btn_xsdhd")));
-            qwetm order = App.Ui(() => App.Main.MdiChildren.OfType<qwetm>().Single());
+            Click(App.Ui(() => F<ImageButton>(App.Main.MdiChildren.OfType<frmSales>().Single(), "btn_xsdhd")));
+            frmSalesOrder order = App.Ui(() => App.Main.MdiChildren.OfType<frmSalesOrder>().Single());
             Menu("快捷输入法");
-            qwetx helper = Open<qwetx>();
+            frmInputHelper helper = Open<frmInputHelper>();
             var key = F<TextBox>(helper, "txt_key");
             Grid styles = F<Grid>(helper, "grid1"), variants = F<Grid>(helper, "grid2");
 
@@ -209,14 +209,14 @@ namespace ExcelPlus.Tests
             Assert.Equal("120|1", App.Ui(() => order.grid1.Cell(1, 2).Text + "|" + order.grid1.Cell(1, 3).Text));
 
             // Delete over the POS window goes to user32's PostMessage (the stand-in posts nothing) and is consumed.
-            Click(App.Ui(() => F<qwerf>(App.Main.MdiChildren.OfType<qwerqh>().Single(), "btn_possy")));
-            Assert.IsType<qwerqk>(App.Ui(() => App.Main.ActiveMdiChild));
+            Click(App.Ui(() => F<ImageButton>(App.Main.MdiChildren.OfType<frmSales>().Single(), "btn_possy")));
+            Assert.IsType<frmCashier>(App.Ui(() => App.Main.ActiveMdiChild));
             Assert.True((bool)App.Ui(() => Call(helper, "ProcessCmdKey", new Message(), Keys.Delete)));
             Assert.True(App.Ui(() => App.Main.Visible && !App.Main.IsDisposed));
 
-            App.Ui(() => { helper.Location = new Point(300, 200); helper.Close(); new qwerql().Show(); });
+            App.Ui(() => { helper.Location = new Point(300, 200); helper.Close(); new frmPurchaseOrder().Show(); });
             Menu("快捷输入法");
-            helper = Open<qwetx>();
+            helper = Open<frmInputHelper>();
             Assert.Equal(new Point(300, 200), App.Ui(() => helper.Location));
             variants = F<Grid>(helper, "grid2");
             App.Ui(() => F<TextBox>(helper, "txt_key").Text = "6900000000013");
@@ -228,8 +228,8 @@ namespace ExcelPlus.Tests
         {
             int black = Product("李宁", "短裤", "条", "K3", "黑", "S", "6900000000021", 20, 40);
             Product("李宁", "短裤", "条", "K3", "白", "S", "6900000000022", 20, 40);
-            qwetn window = App.Ui(() => { var w = new qwetn(); w.Show(); return w; });
-            qwetx helper = App.Ui(() => { var h = new qwetx(); h.Show(App.Main); return h; });
+            frmSalesDelivery window = App.Ui(() => { var w = new frmSalesDelivery(); w.Show(); return w; });
+            frmInputHelper helper = App.Ui(() => { var h = new frmInputHelper(); h.Show(App.Main); return h; });
             Grid variants = F<Grid>(helper, "grid2");
             App.Ui(() => F<TextBox>(helper, "txt_key").Text = "LNDK");
             int row = Enumerable.Range(1, 2).First(r => Row(variants, r).StartsWith(black + "|"));
@@ -237,7 +237,7 @@ namespace ExcelPlus.Tests
             foreach (Keys k in new[] { Keys.Add, Keys.Add, Keys.Subtract, Keys.Add })
                 App.Ui(() => Call(helper, "ProcessCmdKey", new Message(), k));
             Assert.Equal("2", App.Ui(() => variants.Cell(row, 6).Text));
-            App.Ui(() => Call(helper, "qwetx_KeyDown", null, new KeyEventArgs(row == 1 ? Keys.Down : Keys.Up)));
+            App.Ui(() => Call(helper, "frmInputHelper_KeyDown", null, new KeyEventArgs(row == 1 ? Keys.Down : Keys.Up)));
             Assert.Equal(3 - row, App.Ui(() => variants.ActiveCell.Row));
             App.Ui(() => F<Button>(helper, "btn_ok").PerformClick());
             Assert.Equal(new[] { black + "|40|2" }, Enumerable.Range(1, App.Ui(() => window.grid1.Rows) - 1).Select(r => Row(window.grid1, r)));
@@ -247,7 +247,7 @@ namespace ExcelPlus.Tests
         {
             WebRequest.DefaultWebProxy = new WebProxy(proxy);
             Menu("商品资料");
-            qweth list = App.Ui(() => App.Main.MdiChildren.OfType<qweth>().Single());
+            frmProducts list = App.Ui(() => App.Main.MdiChildren.OfType<frmProducts>().Single());
             var form = Open<frm_快捷录入商品资料>(() => list.Controls.OfType<Button>().Single(b => b.Text == "快捷录入").PerformClick());
             return form;
         }
@@ -320,7 +320,7 @@ namespace ExcelPlus.Tests
             Scan(form, 2, "6922222222222");
             long id = (long)Sql("select id from spzlb where sptm = 6911111111111 and spmc = '运动鞋' and sj = '200'");
             Assert.Equal(1L, Sql("select count(*) from spkcb where spid = @p0 and ckid = @p1 and sl = 5 and je = 500", id, shop));
-            DataGridView list = App.Ui(() => App.Main.MdiChildren.OfType<qweth>().Single().dataGridView1);
+            DataGridView list = App.Ui(() => App.Main.MdiChildren.OfType<frmProducts>().Single().dataGridView1);
             Assert.Equal(new[] { id, id }, App.Ui(() => new[] { Convert.ToInt64(list.Rows[list.Rows.Count - 1].Cells[0].Value), Convert.ToInt64(list.CurrentRow.Cells[0].Value) }));
             Assert.Equal("旧名称", Sql("select spmc from spzlb where id = @p0", old));
             // A barcode the service does not know is typed in by hand, and saved with the rest.

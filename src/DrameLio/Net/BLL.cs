@@ -15,11 +15,6 @@ using FlexCell;
 using StriveEngine.Core;
 using HaierLib;
 using Microsoft.VisualBasic;
-using Stt = ExcelPlus.Ins;
-using qwert60 = ExcelPlus.Net.DatagramTypeEnum;
-using qwert56 = ExcelPlus.Net.APTypeEnum;
-using qwert75 = ExcelPlus.Net.DatagramContractHelper;
-using qwert108 = ExcelPlus.Net.UserManager;
 
 namespace DrameLio.Net
 {
@@ -51,15 +46,15 @@ namespace DrameLio.Net
 
         public void Run()
         {
-            Ins.qwert83("正在登录");
+            Ins.Log("正在登录");
 
             if (!Login())
             {
-                Ins.qwert83("登录失败");
+                Ins.Log("登录失败");
                 return;
             }
 
-            Ins.qwert83("登录成功");
+            Ins.Log("登录成功");
 
             StartEngine();
             ClearExpiredLogs();
@@ -78,7 +73,7 @@ namespace DrameLio.Net
             {
                 try
                 {
-                    TcpServer = NetworkEngineFactory.CreateStreamTcpServerEngine(Ins.Port, new qwert75());
+                    TcpServer = NetworkEngineFactory.CreateStreamTcpServerEngine(Ins.Port, new DatagramContractHelper());
 
                     TcpServer.ClientConnected += OnClientConnected;
                     TcpServer.ClientDisconnected += OnClientDisconnected;
@@ -94,7 +89,7 @@ namespace DrameLio.Net
                 }
                 catch
                 {
-                    Ins.qwert82("帐号或密码错误，登录失败！");
+                    Ins.ShowMessage("帐号或密码错误，登录失败！");
                     return;
                 }
             }
@@ -102,7 +97,7 @@ namespace DrameLio.Net
   
         void OnEngineDisposed(INetworkEngine obj)
         {
-            qwert105.qwert96 = true;
+            SendState.EngineDisposed = true;
             SendSignal.Set();
             ReceiveSignal.Set();
             LoginThread.Abort();
@@ -110,16 +105,16 @@ namespace DrameLio.Net
 
         void OnClientDisconnected(IPEndPoint ipe)
         {
-            Ins.qwert83(string.Format("{0} 下线", ipe));
+            Ins.Log(string.Format("{0} 下线", ipe));
         }
 
         void OnClientConnected(IPEndPoint ipe)
         {
             {
-                qwert108.AddLoginEndPoint(ipe);
+                UserManager.AddLoginEndPoint(ipe);
             }
 
-            Ins.qwert83(string.Format("{0} 请求接入", ipe));
+            Ins.Log(string.Format("{0} 请求接入", ipe));
         }
 
         void OnMessageReceived(IPEndPoint ipe, byte[] receivedDatagram)
@@ -128,47 +123,47 @@ namespace DrameLio.Net
 
             Datagram dg2;
 
-            qwert60 dgid = Datagram.GetDatagramType(receivedDatagram);
+            DatagramTypeEnum dgid = Datagram.GetDatagramType(receivedDatagram);
             long stamp = Datagram.GetTimestamp(receivedDatagram);
             short userid = Datagram.GetUserBrandId(receivedDatagram);
             int siz = 0;
 
             //执行指令和数据库命令只接受已通过校验的终端
-            if ((dgid == qwert60.qwert65 || dgid == qwert60.RawDBCommand) && !qwert108.Users.Exists(u => ipe.Equals(u.IP)))
+            if ((dgid == DatagramTypeEnum.Instruction || dgid == DatagramTypeEnum.RawDBCommand) && !UserManager.Users.Exists(u => ipe.Equals(u.IP)))
             {
                 TcpServer.CloseClient(ipe);
-                Ins.qwert83(string.Format("{0} 已被阻止", ipe));
+                Ins.Log(string.Format("{0} 已被阻止", ipe));
                 return;
             }
 
             switch (dgid)
             {
-                case qwert60.qwert62://校验请求
+                case DatagramTypeEnum.CheckIn://校验请求
                     {
                         ss = new Datagram(receivedDatagram).GetDataAsString().Split('.');
-                        if (qwert108.ValidateLogin(ipe, ss[0], ss[1], short.Parse(ss[2])))
+                        if (UserManager.ValidateLogin(ipe, ss[0], ss[1], short.Parse(ss[2])))
                         {
                             dg2 = new Datagram();
-                            dg2.DatagramType = qwert60.qwert62;
-                            dg2.APType = qwert56.qwert59;
+                            dg2.DatagramType = DatagramTypeEnum.CheckIn;
+                            dg2.APType = APTypeEnum.Server;
                             TcpServer.PostMessageToClient(ipe, dg2.GetBytes(), ActionTypeOnChannelIsBusy.Continue);
-                            Ins.qwert83(string.Format("{0} 允许接入", ipe));
+                            Ins.Log(string.Format("{0} 允许接入", ipe));
 
-                            if (!qwert105.qwert99)
+                            if (!SendState.Sending)
                             {
-                                qwert105.qwert103 = 0;
+                                SendState.UnsentRows = 0;
                                 SendSignal.Set();
                             }
                         }
                         else
                         {
                             TcpServer.CloseClient(ipe);
-                            Ins.qwert83(string.Format("{0} 已被阻止", ipe));
+                            Ins.Log(string.Format("{0} 已被阻止", ipe));
                         }
 
                         break;
                     }
-                case qwert60.qwert63://确认包
+                case DatagramTypeEnum.Ack://确认包
                     {
                         lock (SentPackets)
                         {
@@ -180,10 +175,10 @@ namespace DrameLio.Net
                                 {
                                     SentPackets.Remove(userid);
 
-                                    qwert105.qwert102++;
-                                    if (!qwert105.qwert99 && qwert105.qwert102 == qwert105.qwert100)
+                                    SendState.BatchAcked++;
+                                    if (!SendState.Sending && SendState.BatchAcked == SendState.BatchSent)
                                     {
-                                        qwert105.qwert103 = 0;
+                                        SendState.UnsentRows = 0;
                                         SendSignal.Set();
                                     }
                                 }
@@ -191,8 +186,8 @@ namespace DrameLio.Net
                         }
                         break;
                     }
-                case qwert60.qwert64://上传数据
-                case qwert60.qwert66:
+                case DatagramTypeEnum.Upload://上传数据
+                case DatagramTypeEnum.Upload2:
                     {
                         siz = Datagram.ReadDatagramLength(receivedDatagram);//终端上传的包大小
                         if (siz != receivedDatagram.Length)
@@ -203,8 +198,8 @@ namespace DrameLio.Net
                         //发送确认包
                         dg2 = new Datagram();
                         dg2.Data = BitConverter.GetBytes(receivedDatagram.Length);
-                        dg2.DatagramType = qwert60.qwert63;
-                        dg2.APType = qwert56.qwert59;
+                        dg2.DatagramType = DatagramTypeEnum.Ack;
+                        dg2.APType = APTypeEnum.Server;
                         dg2.Timestamp = Datagram.GetTimestamp(receivedDatagram);
                         TcpServer.PostMessageToClient(ipe, dg2.GetBytes(), ActionTypeOnChannelIsBusy.Continue);
 
@@ -217,17 +212,17 @@ namespace DrameLio.Net
                             }
                             ReceiveSignal.Set();
 
-                            Ins.qwert83("传送数据");
+                            Ins.Log("传送数据");
                             ReceivedCount++;
                         }
                         break;
                     }
-                case qwert60.qwert65://执行指令
+                case DatagramTypeEnum.Instruction://执行指令
                     {
                         ProcessInstruction(ipe, receivedDatagram);
                         break;
                     }
-                case qwert60.RawDBCommand:
+                case DatagramTypeEnum.RawDBCommand:
                     {
                         ProcessRawDBCommand(ipe, receivedDatagram);
                         break;
@@ -257,20 +252,20 @@ namespace DrameLio.Net
             {
 
                 case UnknownTypeEnum.BeginTransaction:
-                    dg = () => { Stt.trans = Stt.conn.BeginTransaction(); };
+                    dg = () => { Ins.trans = Ins.conn.BeginTransaction(); };
                     Ins.FMain.Invoke(dg);
                     dg2 = new Datagram();
-                    dg2.DatagramType = qwert60.RawDBCommand;
+                    dg2.DatagramType = DatagramTypeEnum.RawDBCommand;
                     dg2.Data = BitConverter.GetBytes(0);
                     TcpServer.SendMessageToClient(client, dg2.GetBytes());
 
                     break;
                 case UnknownTypeEnum.CommitTransaction:
 
-                    dg = () => { Stt.trans.Commit(); };
+                    dg = () => { Ins.trans.Commit(); };
                     Ins.FMain.Invoke(dg);
                     dg2 = new Datagram();
-                    dg2.DatagramType = qwert60.RawDBCommand;
+                    dg2.DatagramType = DatagramTypeEnum.RawDBCommand;
                     dg2.Data = BitConverter.GetBytes(0);
 
                     TcpServer.SendMessageToClient(client, dg2.GetBytes());
@@ -281,18 +276,18 @@ namespace DrameLio.Net
                         ListParameters oo = bf.Deserialize(ms) as ListParameters;
                         dg = () =>
                        {
-                           Stt.cmd.CommandText = oo.CommandText;
+                           Ins.cmd.CommandText = oo.CommandText;
                            foreach (var item in oo)
                            {
-                               Stt.cmd.Parameters.AddWithValue(item.Name, item.Value);
+                               Ins.cmd.Parameters.AddWithValue(item.Name, item.Value);
                            }
-                           value = Stt.cmd.ExecuteScalar();
+                           value = Ins.cmd.ExecuteScalar();
                        };
                         Ins.FMain.Invoke(dg);
                         oval = new ObjectValue();
                         oval.Value = value;
                         dg2 = new Datagram();
-                        dg2.DatagramType = qwert60.RawDBCommand;
+                        dg2.DatagramType = DatagramTypeEnum.RawDBCommand;
                         ms2.Position = 0;
                         ms2.SetLength(0);
                         bf.Serialize(ms2, oval);
@@ -311,19 +306,19 @@ namespace DrameLio.Net
 
                         dg = () =>
                         {
-                            Stt.cmd.CommandText = oo.CommandText;
+                            Ins.cmd.CommandText = oo.CommandText;
                             dt = DateTime.Now;
                             foreach (var item in oo)
                             {
-                                Stt.cmd.Parameters.AddWithValue(item.Name, item.Value);
+                                Ins.cmd.Parameters.AddWithValue(item.Name, item.Value);
                             }
-                            affectedRows = Stt.cmd.ExecuteNonQuery();
+                            affectedRows = Ins.cmd.ExecuteNonQuery();
                         };
 
                         Ins.FMain.Invoke(dg);
 
                         dg2 = new Datagram();
-                        dg2.DatagramType = qwert60.RawDBCommand;
+                        dg2.DatagramType = DatagramTypeEnum.RawDBCommand;
                         dg2.Data = BitConverter.GetBytes(affectedRows);
 
                         TcpServer.SendMessageToClient(client, dg2.GetBytes());
@@ -336,12 +331,12 @@ namespace DrameLio.Net
                         {
                             dg = () =>
                             {
-                                Stt.cmd.CommandText = oo.CommandText;
+                                Ins.cmd.CommandText = oo.CommandText;
                                 foreach (var item in oo)
                                 {
-                                    Stt.cmd.Parameters.AddWithValue(item.Name, item.Value);
+                                    Ins.cmd.Parameters.AddWithValue(item.Name, item.Value);
                                 }
-                                Stt.reader = Stt.cmd.ExecuteReader();
+                                Ins.reader = Ins.cmd.ExecuteReader();
                                 List<List<object>> vals;
 
                                 RawData raw = new RawData();
@@ -349,25 +344,25 @@ namespace DrameLio.Net
                                 ms2.Position = 0;
                                 ms2.SetLength(0);
 
-                                if (Stt.reader.HasRows)
+                                if (Ins.reader.HasRows)
                                 {
                                     vals = new List<List<object>>();
-                                    int ll = Stt.reader.FieldCount;
+                                    int ll = Ins.reader.FieldCount;
                                     List<object> vals2;
-                                    while (Stt.reader.Read())
+                                    while (Ins.reader.Read())
                                     {
                                         vals2 = new List<object>();
                                         for (int ii = 0; ii < ll; ii++)
                                         {
-                                            value = Stt.reader.GetValue(ii);
-                                            vals2.Add(Stt.reader.GetValue(ii));
+                                            value = Ins.reader.GetValue(ii);
+                                            vals2.Add(Ins.reader.GetValue(ii));
                                         }
                                         vals.Add(vals2);
                                     }
                                     raw.Values = vals;
                                     bf.Serialize(ms2, raw);
                                 }
-                                Stt.reader.Close();
+                                Ins.reader.Close();
                             };
                         }
 
@@ -375,7 +370,7 @@ namespace DrameLio.Net
 
 
                         dg2 = new Datagram();
-                        dg2.DatagramType = qwert60.RawDBCommand;
+                        dg2.DatagramType = DatagramTypeEnum.RawDBCommand;
                         dg2.Data = ms2.ToArray();
 
                         TcpServer.SendMessageToClient(client, dg2.GetBytes());
@@ -430,7 +425,7 @@ namespace DrameLio.Net
 
             if (count > 0)
             {
-                Ins.qwert83("清除过期的日志记录 " + count);
+                Ins.Log("清除过期的日志记录 " + count);
             }
 
         }
@@ -495,7 +490,7 @@ namespace DrameLio.Net
             DEG dg5;
             while (true)
             {
-                if (qwert105.qwert96)
+                if (SendState.EngineDisposed)
                 {
                     SendThread.Abort();
                     return;
@@ -519,10 +514,10 @@ namespace DrameLio.Net
                 Ins.FMain.Invoke(dg4);
 
 
-                if (qwert105.qwert103 != count)
+                if (SendState.UnsentRows != count)
                 {
                     orderid = 0;
-                    qwert105.qwert103 = 0;
+                    SendState.UnsentRows = 0;
 
                     while (count > 0)
                     {
@@ -551,17 +546,17 @@ namespace DrameLio.Net
                         Ins.FMain.Invoke(dg5);
 
 
-                        terminalIds = qwert108.BytesToIds(buffer2); // 终端Id列表
+                        terminalIds = UserManager.BytesToIds(buffer2); // 终端Id列表
                         pendingIds = new List<short>(); //附加的去0集
 
                         SentPackets.Clear();
-                        qwert105.qwert100 = 0; //该ID发送数据包的数量
-                        qwert105.qwert102 = 0; //该ID已收到确认包的数量
-                        qwert105.qwert99 = true;
+                        SendState.BatchSent = 0; //该ID发送数据包的数量
+                        SendState.BatchAcked = 0; //该ID已收到确认包的数量
+                        SendState.Sending = true;
                         for (int i = terminalIds.Count - 1; i >= 0; i--)
                         {
                             tid = terminalIds[i];
-                            switch (qwert108.GetUserEndPoint(tid, out ipe))
+                            switch (UserManager.GetUserEndPoint(tid, out ipe))
                             {
                                 case 1:
                                     {
@@ -581,7 +576,7 @@ namespace DrameLio.Net
                                                 SentPackets.Add(tid, new SentPacketInfo(tk, siz));
                                         }
                                         TcpServer.PostMessageToClient(ipe, buffer, ActionTypeOnChannelIsBusy.Continue);
-                                        qwert105.qwert100++;
+                                        SendState.BatchSent++;
 
                                         SentCount++;
 
@@ -602,9 +597,9 @@ namespace DrameLio.Net
                             }
                         }
 
-                        qwert105.qwert99 = false;
+                        SendState.Sending = false;
 
-                        if (qwert105.qwert100 > 0)
+                        if (SendState.BatchSent > 0)
                         {
                             SendSignal.WaitOne(10000);
                             if (SentPackets.Count > 0)
@@ -622,7 +617,7 @@ namespace DrameLio.Net
                                     {
                                         Ins.cmd.CommandText = "update zfc set end = @v2 where id = @v1";
                                         Ins.cmd.Parameters.AddWithValue("@v1", orderid);
-                                        Ins.cmd.Parameters.AddWithValue("@v2", qwert108.IdsToBytes(pendingIds));
+                                        Ins.cmd.Parameters.AddWithValue("@v2", UserManager.IdsToBytes(pendingIds));
                                         Ins.cmd.ExecuteNonQuery();
                                     }
                                     else
@@ -633,7 +628,7 @@ namespace DrameLio.Net
 
                                         if (terminalIds.Count > 0)
                                         {
-                                            Ins.qwert83("传送数据");
+                                            Ins.Log("传送数据");
                                         }
                                     }
                                 };
@@ -650,7 +645,7 @@ namespace DrameLio.Net
                         }
                         else
                         {
-                            qwert105.qwert103++;
+                            SendState.UnsentRows++;
 
                         }
 
@@ -671,7 +666,7 @@ namespace DrameLio.Net
             short userid;
             while (true)
             {
-                if (qwert105.qwert96)
+                if (SendState.EngineDisposed)
                 {
                     ReceiveThread.Abort();
                     return;
@@ -691,7 +686,7 @@ namespace DrameLio.Net
                         byte[] value = null;
                         if (userid == 0)
                         {
-                            value = qwert108.GetUserIdBytes();
+                            value = UserManager.GetUserIdBytes();
                         }
 
                         Ins.cmd.CommandText = "insert into zfc values(null,@v1,@v2,@v3,null)";
@@ -711,7 +706,7 @@ namespace DrameLio.Net
 
                 ReceiveSignal.Reset();
                 Ins.FMain.Invoke(dg);
-                if (!qwert105.qwert99)
+                if (!SendState.Sending)
                 {
                     SendSignal.Set();
                 }
@@ -727,8 +722,8 @@ namespace DrameLio.Net
             WebClient cl = new WebClient();
             System.Collections.Specialized.NameValueCollection nvc = new System.Collections.Specialized.NameValueCollection();
             nvc.Add("type", "server");
-            nvc.Add("account", Ins.qwert80);
-            nvc.Add("password", Ins.qwert81);
+            nvc.Add("account", Ins.Account);
+            nvc.Add("password", Ins.Password);
             nvc.Add("port", Ins.Port.ToString());
 
             byte[] bytes;
@@ -739,7 +734,7 @@ namespace DrameLio.Net
             catch
             {
                 Ins.Port = 8686;
-                qwert108.AddUser(1, "总部");
+                UserManager.AddUser(1, "总部");
                 return true;
             }
 
@@ -747,22 +742,22 @@ namespace DrameLio.Net
 
             if (str.Equals("fail"))
             {
-                Ins.qwert82("帐号或密码错误，登录失败！");
+                Ins.ShowMessage("帐号或密码错误，登录失败！");
                 return false;
             }
 
             char[] separator = { '|' };
             string[] ss = str.Split(separator);
-            qwert108.ClearUsers();
+            UserManager.ClearUsers();
             foreach (string s in ss)
             {
                 try
                 {
-                    qwert108.AddUser(short.Parse(s.Substring(0, s.IndexOf('.'))), s.Substring(s.IndexOf('.') + 1));
+                    UserManager.AddUser(short.Parse(s.Substring(0, s.IndexOf('.'))), s.Substring(s.IndexOf('.') + 1));
                 }
                 catch
                 {
-                    MessageBox.Show(Ins.FMain, "终端配置错误，请在客户端正确配置终端后再登录。终端号和终端名不能为空。", qwerty.a);
+                    MessageBox.Show(Ins.FMain, "终端配置错误，请在客户端正确配置终端后再登录。终端号和终端名不能为空。", Application.ProductName);
                 }
             }
 

@@ -6,15 +6,15 @@ namespace ExcelPlus.Net
     public enum DatagramTypeEnum : byte
     {
         /// <summary>校验请求："帐号.密码.终端号"</summary>
-        qwert62 = 1,
+        CheckIn = 1,
         /// <summary>确认包：时间戳为所确认的包的时间戳，内容为其大小</summary>
-        qwert63,
+        Ack,
         /// <summary>上传数据</summary>
-        qwert64,
+        Upload,
         /// <summary>执行指令</summary>
-        qwert65,
+        Instruction,
         /// <summary>上传数据</summary>
-        qwert66,
+        Upload2,
         /// <summary>远程数据库命令，由 UnknowType 区分</summary>
         RawDBCommand
     }
@@ -25,7 +25,7 @@ namespace ExcelPlus.Net
     public enum APTypeEnum : byte
     {
         /// <summary>服务器</summary>
-        qwert59 = 1
+        Server = 1
     }
 
     /// <summary>

@@ -261,7 +261,7 @@ namespace ExcelPlus.UserControls
             this.BackColor = System.Drawing.Color.Transparent;
             this.Controls.Add(this.textBox1);
             this.Font = new System.Drawing.Font("宋体", 9F);
-            this.Name = "qwerx";
+            this.Name = "UCTextBox";
             this.Size = new System.Drawing.Size(22, 26);
             this.ResumeLayout(false);
             this.PerformLayout();

@@ -66,7 +66,7 @@ namespace ExcelPlus.Net
             lock (loginEndPoints)
             if (loginEndPoints.ContainsKey(ipe))
             {
-                if (ipAccount == Ins.qwert80 && ipPassword == Ins.qwert81)
+                if (ipAccount == Ins.Account && ipPassword == Ins.Password)
                 {
                     bool state = false;
                     Monitor.Enter(loginEndPoints);

@@ -3,32 +3,32 @@ using System.Windows.Forms;
 
 namespace ExcelPlus
 {
-    public class qwerqh : qweaar, qwetagx
+    public class frmSales : MdiChildForm, IAuthority
     {
         private global::System.ComponentModel.IContainer components;
 
-        private global::ExcelPlus.UserControls.qwerf btn_xsdhd;
+        private global::ExcelPlus.UserControls.ImageButton btn_xsdhd;
 
-        private global::ExcelPlus.UserControls.qwerf btn_xsthd;
+        private global::ExcelPlus.UserControls.ImageButton btn_xsthd;
 
-        private global::ExcelPlus.UserControls.qwerf btn_xsskd;
+        private global::ExcelPlus.UserControls.ImageButton btn_xsskd;
 
-        private global::ExcelPlus.UserControls.qwerf btn_spkc;
+        private global::ExcelPlus.UserControls.ImageButton btn_spkc;
 
         private global::System.Windows.Forms.PictureBox pictureBox2;
 
         private global::System.Windows.Forms.PictureBox pictureBox3;
 
-        private global::ExcelPlus.UserControls.qwerf btn_xsckd;
+        private global::ExcelPlus.UserControls.ImageButton btn_xsckd;
 
         private global::System.Windows.Forms.PictureBox pictureBox1;
 
         private global::System.Windows.Forms.PictureBox pictureBox4;
 
-        private global::ExcelPlus.UserControls.qwerf btn_possy;
+        private global::ExcelPlus.UserControls.ImageButton btn_possy;
 
-        public qwerqh()
-            : base(qwerqi.nav销售)
+        public frmSales()
+            : base(WindowId.nav销售)
         {
             InitializeComponent();
         }
@@ -41,7 +41,7 @@ namespace ExcelPlus
         public void SetAuthority()
         {
             int authoritygingIndex;
-            if (qwern.GetOPAuthorityIndex("销售订货单", out authoritygingIndex))
+            if (Operator.GetOPAuthorityIndex("销售订货单", out authoritygingIndex))
             {
                 btn_xsdhd.Enabled = true;
             }
@@ -49,7 +49,7 @@ namespace ExcelPlus
             {
                 btn_xsdhd.Enabled = false;
             }
-            if (qwern.GetOPAuthorityIndex("销售出库单", out authoritygingIndex))
+            if (Operator.GetOPAuthorityIndex("销售出库单", out authoritygingIndex))
             {
                 btn_xsckd.Enabled = true;
             }
@@ -57,7 +57,7 @@ namespace ExcelPlus
             {
                 btn_xsckd.Enabled = false;
             }
-            if (qwern.GetOPAuthorityIndex("POS销售", out authoritygingIndex))
+            if (Operator.GetOPAuthorityIndex("POS销售", out authoritygingIndex))
             {
                 btn_possy.Enabled = true;
             }
@@ -65,7 +65,7 @@ namespace ExcelPlus
             {
                 btn_possy.Enabled = false;
             }
-            if (qwern.GetOPAuthorityIndex("商品库存", out authoritygingIndex))
+            if (Operator.GetOPAuthorityIndex("商品库存", out authoritygingIndex))
             {
                 btn_spkc.Enabled = true;
             }
@@ -73,7 +73,7 @@ namespace ExcelPlus
             {
                 btn_spkc.Enabled = false;
             }
-            if (qwern.GetOPAuthorityIndex("销售退货单", out authoritygingIndex))
+            if (Operator.GetOPAuthorityIndex("销售退货单", out authoritygingIndex))
             {
                 btn_xsthd.Enabled = true;
             }
@@ -81,7 +81,7 @@ namespace ExcelPlus
             {
                 btn_xsthd.Enabled = false;
             }
-            if (qwern.GetOPAuthorityIndex("销售收款单", out authoritygingIndex))
+            if (Operator.GetOPAuthorityIndex("销售收款单", out authoritygingIndex))
             {
                 btn_xsskd.Enabled = true;
             }
@@ -93,54 +93,54 @@ namespace ExcelPlus
 
         private void btn_xsdhd_Click(object sender, global::System.EventArgs e)
         {
-            if (!Ins.BringMdiFormToFront(qwerqi.pic销售订单))
+            if (!Ins.BringMdiFormToFront(WindowId.pic销售订单))
             {
-                qwetm form = new qwetm();
+                frmSalesOrder form = new frmSalesOrder();
                 form.Show();
             }
         }
 
         private void btn_xsckd_Click(object sender, global::System.EventArgs e)
         {
-            if (!Ins.BringMdiFormToFront(qwerqi.pic销售出库单))
+            if (!Ins.BringMdiFormToFront(WindowId.pic销售出库单))
             {
-                qwetn form = new qwetn();
+                frmSalesDelivery form = new frmSalesDelivery();
                 form.Show();
             }
         }
 
         private void btn_posxs_Click(object sender, global::System.EventArgs e)
         {
-            if (!Ins.BringMdiFormToFront(qwerqi.pic收银))
+            if (!Ins.BringMdiFormToFront(WindowId.pic收银))
             {
-                qwerqk form = new qwerqk();
+                frmCashier form = new frmCashier();
                 form.Show();
             }
         }
 
         private void btn_xsthd_Click(object sender, global::System.EventArgs e)
         {
-            if (!Ins.BringMdiFormToFront(qwerqi.pic销售退货单))
+            if (!Ins.BringMdiFormToFront(WindowId.pic销售退货单))
             {
-                qwetagq form = new qwetagq();
+                frmSalesReturn form = new frmSalesReturn();
                 form.Show();
             }
         }
 
         private void btn_xsskd_Click(object sender, global::System.EventArgs e)
         {
-            if (!Ins.BringMdiFormToFront(qwerqi.pic销售收款单))
+            if (!Ins.BringMdiFormToFront(WindowId.pic销售收款单))
             {
-                qwetag form = new qwetag();
+                frmSalesReceipt form = new frmSalesReceipt();
                 form.Show();
             }
         }
 
         private void btn_spkc_Click(object sender, global::System.EventArgs e)
         {
-            if (!Ins.BringMdiFormToFront(qwerqi.pic商品库存))
+            if (!Ins.BringMdiFormToFront(WindowId.pic商品库存))
             {
-                qwetf form = new qwetf();
+                frmStock form = new frmStock();
                 form.Show();
             }
         }
@@ -156,17 +156,17 @@ namespace ExcelPlus
 
         private void InitializeComponent()
         {
-            global::System.ComponentModel.ComponentResourceManager resources = new global::System.ComponentModel.ComponentResourceManager(typeof(qwerqh));
-            btn_xsdhd = new global::ExcelPlus.UserControls.qwerf();
-            btn_xsthd = new global::ExcelPlus.UserControls.qwerf();
-            btn_xsskd = new global::ExcelPlus.UserControls.qwerf();
-            btn_spkc = new global::ExcelPlus.UserControls.qwerf();
+            global::System.ComponentModel.ComponentResourceManager resources = new global::System.ComponentModel.ComponentResourceManager(typeof(frmSales));
+            btn_xsdhd = new global::ExcelPlus.UserControls.ImageButton();
+            btn_xsthd = new global::ExcelPlus.UserControls.ImageButton();
+            btn_xsskd = new global::ExcelPlus.UserControls.ImageButton();
+            btn_spkc = new global::ExcelPlus.UserControls.ImageButton();
             pictureBox2 = new global::System.Windows.Forms.PictureBox();
             pictureBox3 = new global::System.Windows.Forms.PictureBox();
             pictureBox1 = new global::System.Windows.Forms.PictureBox();
             pictureBox4 = new global::System.Windows.Forms.PictureBox();
-            btn_possy = new global::ExcelPlus.UserControls.qwerf();
-            btn_xsckd = new global::ExcelPlus.UserControls.qwerf();
+            btn_possy = new global::ExcelPlus.UserControls.ImageButton();
+            btn_xsckd = new global::ExcelPlus.UserControls.ImageButton();
             ((global::System.ComponentModel.ISupportInitialize)pictureBox2).BeginInit();
             ((global::System.ComponentModel.ISupportInitialize)pictureBox3).BeginInit();
             ((global::System.ComponentModel.ISupportInitialize)pictureBox1).BeginInit();
@@ -175,7 +175,7 @@ namespace ExcelPlus
             btn_xsdhd.Anchor = global::System.Windows.Forms.AnchorStyles.None;
             btn_xsdhd.BackColor = global::System.Drawing.Color.Transparent;
             btn_xsdhd.BackgroundImageLayout = global::System.Windows.Forms.ImageLayout.Center;
-            btn_xsdhd.ButtonState = global::ExcelPlus.UserControls.qweaby.normal;
+            btn_xsdhd.ButtonState = global::ExcelPlus.UserControls.ImageButtonState.normal;
             btn_xsdhd.Font = new global::System.Drawing.Font("新宋体", 11f);
             btn_xsdhd.Img = (global::System.Drawing.Image)resources.GetObject("btn_xsdhd.Img");
             btn_xsdhd.ImgMargin = 3;
@@ -187,7 +187,7 @@ namespace ExcelPlus
             btn_xsdhd.Click += new global::System.EventHandler(btn_xsdhd_Click);
             btn_xsthd.Anchor = global::System.Windows.Forms.AnchorStyles.None;
             btn_xsthd.BackColor = global::System.Drawing.Color.Transparent;
-            btn_xsthd.ButtonState = global::ExcelPlus.UserControls.qweaby.normal;
+            btn_xsthd.ButtonState = global::ExcelPlus.UserControls.ImageButtonState.normal;
             btn_xsthd.Font = new global::System.Drawing.Font("新宋体", 11f);
             btn_xsthd.Img = (global::System.Drawing.Image)resources.GetObject("btn_xsthd.Img");
             btn_xsthd.ImgMargin = 3;
@@ -199,7 +199,7 @@ namespace ExcelPlus
             btn_xsthd.Click += new global::System.EventHandler(btn_xsthd_Click);
             btn_xsskd.Anchor = global::System.Windows.Forms.AnchorStyles.None;
             btn_xsskd.BackColor = global::System.Drawing.Color.Transparent;
-            btn_xsskd.ButtonState = global::ExcelPlus.UserControls.qweaby.normal;
+            btn_xsskd.ButtonState = global::ExcelPlus.UserControls.ImageButtonState.normal;
             btn_xsskd.Font = new global::System.Drawing.Font("新宋体", 11f);
             btn_xsskd.Img = (global::System.Drawing.Image)resources.GetObject("btn_xsskd.Img");
             btn_xsskd.ImgMargin = 3;
@@ -211,7 +211,7 @@ namespace ExcelPlus
             btn_xsskd.Click += new global::System.EventHandler(btn_xsskd_Click);
             btn_spkc.Anchor = global::System.Windows.Forms.AnchorStyles.None;
             btn_spkc.BackColor = global::System.Drawing.Color.Transparent;
-            btn_spkc.ButtonState = global::ExcelPlus.UserControls.qweaby.normal;
+            btn_spkc.ButtonState = global::ExcelPlus.UserControls.ImageButtonState.normal;
             btn_spkc.Font = new global::System.Drawing.Font("新宋体", 11f);
             btn_spkc.Img = (global::System.Drawing.Image)resources.GetObject("btn_spkc.Img");
             btn_spkc.ImgMargin = 3;
@@ -259,7 +259,7 @@ namespace ExcelPlus
             pictureBox4.TabStop = false;
             btn_possy.Anchor = global::System.Windows.Forms.AnchorStyles.None;
             btn_possy.BackColor = global::System.Drawing.Color.Transparent;
-            btn_possy.ButtonState = global::ExcelPlus.UserControls.qweaby.normal;
+            btn_possy.ButtonState = global::ExcelPlus.UserControls.ImageButtonState.normal;
             btn_possy.Font = new global::System.Drawing.Font("新宋体", 11f);
             btn_possy.Img = (global::System.Drawing.Image)resources.GetObject("btn_possy.Img");
             btn_possy.ImgMargin = 3;
@@ -271,7 +271,7 @@ namespace ExcelPlus
             btn_possy.Click += new global::System.EventHandler(btn_posxs_Click);
             btn_xsckd.Anchor = global::System.Windows.Forms.AnchorStyles.None;
             btn_xsckd.BackColor = global::System.Drawing.Color.Transparent;
-            btn_xsckd.ButtonState = global::ExcelPlus.UserControls.qweaby.normal;
+            btn_xsckd.ButtonState = global::ExcelPlus.UserControls.ImageButtonState.normal;
             btn_xsckd.Font = new global::System.Drawing.Font("新宋体", 11f);
             btn_xsckd.Img = (global::System.Drawing.Image)resources.GetObject("btn_xsckd.Img");
             btn_xsckd.ImgMargin = 3;
@@ -295,7 +295,7 @@ namespace ExcelPlus
             base.Controls.Add(btn_xsdhd);
             base.Controls.Add(btn_xsskd);
             base.Controls.Add(btn_xsthd);
-            base.Name = "qwerqh";
+            base.Name = "frmSales";
             Text = "frm_picPurchase";
             base.Load += new global::System.EventHandler(frm_picPurchase_Load);
             ((global::System.ComponentModel.ISupportInitialize)pictureBox2).EndInit();

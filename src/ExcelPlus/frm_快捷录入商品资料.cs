@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using FlexCell;
 using System.Collections.Specialized;
 using HaierLib.Controls;
-using Stt = ExcelPlus.Ins;
 
 namespace ExcelPlus
 {
@@ -14,7 +13,7 @@ namespace ExcelPlus
         private System.Windows.Forms.ComboBox cmb_ck;
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.Label label2;
-        private ExcelPlus.UserControls.qwerh grid1;
+        private ExcelPlus.UserControls.EntryGrid grid1;
         private System.Windows.Forms.Button btn_save;
         private System.Windows.Forms.Label label3;
         private System.Windows.Forms.RadioButton rb_continue;
@@ -36,7 +35,7 @@ namespace ExcelPlus
 
         System.Collections.Generic.List<int> changedRows = new System.Collections.Generic.List<int>();
 
-        qweth form;
+        frmProducts form;
         WebClient web = new WebClient();
         NameValueCollection VarPost = new NameValueCollection();
         byte[] byRemoteInfo;
@@ -62,7 +61,7 @@ namespace ExcelPlus
             this.cmb_ck = new System.Windows.Forms.ComboBox();
             this.label1 = new System.Windows.Forms.Label();
             this.label2 = new System.Windows.Forms.Label();
-            this.grid1 = new ExcelPlus.UserControls.qwerh();
+            this.grid1 = new ExcelPlus.UserControls.EntryGrid();
             this.btn_save = new System.Windows.Forms.Button();
             this.label3 = new System.Windows.Forms.Label();
             this.rb_continue = new System.Windows.Forms.RadioButton();
@@ -238,7 +237,7 @@ namespace ExcelPlus
             this.PerformLayout();
         }
 
-        public frm_快捷录入商品资料(qweth form)
+        public frm_快捷录入商品资料(frmProducts form)
         {
             InitializeComponent();
 
@@ -266,13 +265,13 @@ namespace ExcelPlus
 
             grid1.KeyDown += new FlexCell.Grid.KeyDownEventHandler(grid1_KeyDown);
             
-            Stt.cmd.CommandText = "select id,ckmc from ckzlb";
-            Stt.reader = Stt.cmd.ExecuteReader();
-            while (Stt.reader.Read())
+            Ins.cmd.CommandText = "select id,ckmc from ckzlb";
+            Ins.reader = Ins.cmd.ExecuteReader();
+            while (Ins.reader.Read())
             {
-                cmb_ck.Items.Add(Convert.ToString(Stt.reader.GetValue(0) + "."+Stt.reader.GetValue(1)));
+                cmb_ck.Items.Add(Convert.ToString(Ins.reader.GetValue(0) + "."+Ins.reader.GetValue(1)));
             }
-            Stt.reader.Close();
+            Ins.reader.Close();
             cmb_ck.SelectedIndexChanged += new EventHandler(cmb_ck_SelectedIndexChanged);
             if (cmb_ck.Items.Count > 0)
             {
@@ -417,15 +416,15 @@ namespace ExcelPlus
 
         void AddSpzl(int row)
         {
-            Stt.cmd.CommandText = "select id from spzlb where sptm  = @sptm limit 1";
-            Stt.cmd.Parameters.AddWithValue("@sptm", grid1.Cell(row, c_sptm).Text.Trim());
+            Ins.cmd.CommandText = "select id from spzlb where sptm  = @sptm limit 1";
+            Ins.cmd.Parameters.AddWithValue("@sptm", grid1.Cell(row, c_sptm).Text.Trim());
 
-            object obj = Stt.cmd.ExecuteScalar();
+            object obj = Ins.cmd.ExecuteScalar();
             int id;
             if (obj == null || obj == DBNull.Value)
             {
                 InsertSpzl(row);
-                id = Stt.Last_Insert_RowID();
+                id = Ins.Last_Insert_RowID();
             }
             else
             {
@@ -441,30 +440,30 @@ namespace ExcelPlus
 
         void InsertSpzl(int row)
         {
-            Stt.cmd.CommandText = "insert into spzlb(sptm,spmc,ggxh,dw,jj,sj)values(@sptm,@spmc,@ggxh,@dw,@jj,@sj)";
-            Stt.cmd.Parameters.AddWithValue("@sptm", grid1.Cell(row, c_sptm).Text.Trim());
-            Stt.cmd.Parameters.AddWithValue("@spmc", grid1.Cell(row, c_spmc).Text.Trim());
-            Stt.cmd.Parameters.AddWithValue("@ggxh", grid1.Cell(row, c_ggxh).Text.Trim());
-            Stt.cmd.Parameters.AddWithValue("@dw", grid1.Cell(row, c_dw).Text.Trim());
-            Stt.cmd.Parameters.AddWithValue("@jj", grid1.Cell(row, c_jj).Text.Trim());
-            Stt.cmd.Parameters.AddWithValue("@sj", grid1.Cell(row, c_sj).Text.Trim());
+            Ins.cmd.CommandText = "insert into spzlb(sptm,spmc,ggxh,dw,jj,sj)values(@sptm,@spmc,@ggxh,@dw,@jj,@sj)";
+            Ins.cmd.Parameters.AddWithValue("@sptm", grid1.Cell(row, c_sptm).Text.Trim());
+            Ins.cmd.Parameters.AddWithValue("@spmc", grid1.Cell(row, c_spmc).Text.Trim());
+            Ins.cmd.Parameters.AddWithValue("@ggxh", grid1.Cell(row, c_ggxh).Text.Trim());
+            Ins.cmd.Parameters.AddWithValue("@dw", grid1.Cell(row, c_dw).Text.Trim());
+            Ins.cmd.Parameters.AddWithValue("@jj", grid1.Cell(row, c_jj).Text.Trim());
+            Ins.cmd.Parameters.AddWithValue("@sj", grid1.Cell(row, c_sj).Text.Trim());
 
-            Stt.cmd.ExecuteNonQuery();
+            Ins.cmd.ExecuteNonQuery();
         }
 
         void UpdateSpzl(int id, int row)
         {
-            Stt.cmd.CommandText = "update spzlb set sptm = @sptm,spmc = @spmc,ggxh = @ggxh,dw = @dw,jj = @jj,sj = @sj where id = @id";
-            Stt.cmd.Parameters.AddWithValue("@sptm", grid1.Cell(row, c_sptm).Text.Trim());
-            Stt.cmd.Parameters.AddWithValue("@spmc", grid1.Cell(row, c_spmc).Text.Trim());
-            Stt.cmd.Parameters.AddWithValue("@ggxh", grid1.Cell(row, c_ggxh).Text.Trim());
-            Stt.cmd.Parameters.AddWithValue("@dw", grid1.Cell(row, c_dw).Text.Trim());
-            Stt.cmd.Parameters.AddWithValue("@jj", grid1.Cell(row, c_jj).Text.Trim());
-            Stt.cmd.Parameters.AddWithValue("@sj", grid1.Cell(row, c_sj).Text.Trim());
+            Ins.cmd.CommandText = "update spzlb set sptm = @sptm,spmc = @spmc,ggxh = @ggxh,dw = @dw,jj = @jj,sj = @sj where id = @id";
+            Ins.cmd.Parameters.AddWithValue("@sptm", grid1.Cell(row, c_sptm).Text.Trim());
+            Ins.cmd.Parameters.AddWithValue("@spmc", grid1.Cell(row, c_spmc).Text.Trim());
+            Ins.cmd.Parameters.AddWithValue("@ggxh", grid1.Cell(row, c_ggxh).Text.Trim());
+            Ins.cmd.Parameters.AddWithValue("@dw", grid1.Cell(row, c_dw).Text.Trim());
+            Ins.cmd.Parameters.AddWithValue("@jj", grid1.Cell(row, c_jj).Text.Trim());
+            Ins.cmd.Parameters.AddWithValue("@sj", grid1.Cell(row, c_sj).Text.Trim());
 
-            Stt.cmd.Parameters.AddWithValue("@id",id);
+            Ins.cmd.Parameters.AddWithValue("@id",id);
 
-            Stt.cmd.ExecuteNonQuery();
+            Ins.cmd.ExecuteNonQuery();
 
         }
 
@@ -476,42 +475,42 @@ namespace ExcelPlus
             double jj;
             double.TryParse(grid1.Cell(row, c_jj).Text, out jj);
 
-            Stt.cmd.CommandText = "select id from spkcb where ckid = @ckid and spid = @spid limit 1";
+            Ins.cmd.CommandText = "select id from spkcb where ckid = @ckid and spid = @spid limit 1";
 
-            Stt.cmd.Parameters.AddWithValue("@ckid", ckid);
-            Stt.cmd.Parameters.AddWithValue("@spid", spid);
+            Ins.cmd.Parameters.AddWithValue("@ckid", ckid);
+            Ins.cmd.Parameters.AddWithValue("@spid", spid);
 
-            object obj = Stt.cmd.ExecuteScalar();
+            object obj = Ins.cmd.ExecuteScalar();
             if (obj == null || obj == DBNull.Value)
             {
-                Stt.cmd.CommandText = "insert into spkcb(spid,ckid,sl,je)values(@spid,@ckid,@sl,@je)";
-                Stt.cmd.Parameters.AddWithValue("@spid", spid);
-                Stt.cmd.Parameters.AddWithValue("@ckid", ckid);
-                Stt.cmd.Parameters.AddWithValue("@sl", sl);
-                Stt.cmd.Parameters.AddWithValue("@je", sl * jj);
-                Stt.cmd.ExecuteNonQuery();
+                Ins.cmd.CommandText = "insert into spkcb(spid,ckid,sl,je)values(@spid,@ckid,@sl,@je)";
+                Ins.cmd.Parameters.AddWithValue("@spid", spid);
+                Ins.cmd.Parameters.AddWithValue("@ckid", ckid);
+                Ins.cmd.Parameters.AddWithValue("@sl", sl);
+                Ins.cmd.Parameters.AddWithValue("@je", sl * jj);
+                Ins.cmd.ExecuteNonQuery();
             }
             else
             {
                 int id = Convert.ToInt32(obj);
-                Stt.cmd.CommandText = "update spkcb set spid = @spid,ckid = @ckid,sl = @sl,je = @je where id = @id";
-                Stt.cmd.Parameters.AddWithValue("@spid", spid);
-                Stt.cmd.Parameters.AddWithValue("@ckid", ckid);
-                Stt.cmd.Parameters.AddWithValue("@sl", sl);
-                Stt.cmd.Parameters.AddWithValue("@je", sl * jj);
-                Stt.cmd.Parameters.AddWithValue("@id", id);
-                Stt.cmd.ExecuteNonQuery();
+                Ins.cmd.CommandText = "update spkcb set spid = @spid,ckid = @ckid,sl = @sl,je = @je where id = @id";
+                Ins.cmd.Parameters.AddWithValue("@spid", spid);
+                Ins.cmd.Parameters.AddWithValue("@ckid", ckid);
+                Ins.cmd.Parameters.AddWithValue("@sl", sl);
+                Ins.cmd.Parameters.AddWithValue("@je", sl * jj);
+                Ins.cmd.Parameters.AddWithValue("@id", id);
+                Ins.cmd.ExecuteNonQuery();
             }
         }
 
         private void btn_save_Click(object sender, EventArgs e)
         {
-            Stt.trans = Stt.conn.BeginTransaction();
+            Ins.trans = Ins.conn.BeginTransaction();
             if (changedRows.Count > 0)
             {
                 SaveRow(0);
             }
-            Stt.trans.Commit();
+            Ins.trans.Commit();
         }
 
         private void frm_极速录入商品资料_FormClosing(object sender, FormClosingEventArgs e)
@@ -521,22 +520,22 @@ namespace ExcelPlus
 
         private void button1_Click(object sender, EventArgs e)
         {
-            Stt.cmd.CommandText = "select sptm,spmc,ggxh,dw,jj,sj from spzlb where id>10";
-            Stt.reader = Stt.cmd.ExecuteReader();
+            Ins.cmd.CommandText = "select sptm,spmc,ggxh,dw,jj,sj from spzlb where id>10";
+            Ins.reader = Ins.cmd.ExecuteReader();
             try
             {
-                while (Stt.reader.Read())
+                while (Ins.reader.Read())
                 {
                     VarPost.Clear();
                     VarPost.Add("type", "upload");
-                    VarPost.Add("sptm", Convert.ToString(Stt.reader.GetValue(0)));
-                    VarPost.Add("spmc", Convert.ToString(Stt.reader.GetValue(1)));
-                    VarPost.Add("ggxh", Convert.ToString(Stt.reader.GetValue(2)));
-                    VarPost.Add("dw", Convert.ToString(Stt.reader.GetValue(3)));
+                    VarPost.Add("sptm", Convert.ToString(Ins.reader.GetValue(0)));
+                    VarPost.Add("spmc", Convert.ToString(Ins.reader.GetValue(1)));
+                    VarPost.Add("ggxh", Convert.ToString(Ins.reader.GetValue(2)));
+                    VarPost.Add("dw", Convert.ToString(Ins.reader.GetValue(3)));
                     double jj;
                     double sj;
-                    double.TryParse(Convert.ToString(Stt.reader.GetValue(4)), out jj);
-                    double.TryParse(Convert.ToString(Stt.reader.GetValue(5)), out sj);
+                    double.TryParse(Convert.ToString(Ins.reader.GetValue(4)), out jj);
+                    double.TryParse(Convert.ToString(Ins.reader.GetValue(5)), out sj);
                     VarPost.Add("jj", (sj * 0.8).ToString("f2"));
                     VarPost.Add("sj", sj.ToString("f2"));
                     byRemoteInfo = web.UploadValues("http://www.goods-data.example/admin/spzlb.php", "POST", VarPost);
@@ -544,7 +543,7 @@ namespace ExcelPlus
             }
             finally
             {
-                Stt.reader.Close();
+                Ins.reader.Close();
             }
         }
 

@@ -7,7 +7,7 @@ namespace ExcelPlus
     using System.Reflection;
     using System.Windows.Forms;
 
-    internal class qwetags : FixedDialogBlack
+    internal class frmAbout : FixedDialogBlack
     {
         private IContainer components = null;
         private Button button_OK;
@@ -33,7 +33,7 @@ namespace ExcelPlus
         private Label label_RegName;
         private Label label_RegState;
 
-        protected internal qwetags()
+        protected internal frmAbout()
         {
             this.InitializeComponent();
         }
@@ -154,7 +154,7 @@ namespace ExcelPlus
 
         private void InitializeComponent()
         {
-            ComponentResourceManager manager = new ComponentResourceManager(typeof(qwetags));
+            ComponentResourceManager manager = new ComponentResourceManager(typeof(frmAbout));
             this.button_OK = new Button();
             this.label7 = new Label();
             this.groupBox1 = new GroupBox();
@@ -381,7 +381,7 @@ namespace ExcelPlus
             base.MaximizeBox = false;
             this.MaximumSize = new Size(0x2f0, 0x2f6);
             base.MinimizeBox = false;
-            base.Name = "qwetags";
+            base.Name = "frmAbout";
             base.ShowInTaskbar = false;
             this.Text = "Excel服装进销存";
             this.Load += new EventHandler(this.frmAbout_Load);

@@ -3,7 +3,7 @@ namespace ExcelPlus
     /// <summary>
     /// 按当前操作员的权限设置自己的窗口
     /// </summary>
-    public interface qwetagx
+    public interface IAuthority
     {
         void SetAuthority();
     }

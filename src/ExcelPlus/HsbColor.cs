@@ -7,14 +7,14 @@ namespace ExcelPlus
     /// 以色相（度）、饱和度和亮度（0 到 1）表示的颜色，与 Color.GetHue、GetSaturation、GetBrightness 相同。
     /// 色相超出 0 到 360 时绕回，饱和度和亮度限制在 0 到 1 之间
     /// </summary>
-    class qwetagz
+    class HsbColor
     {
-        public qwetagz(Color color)
+        public HsbColor(Color color)
             : this((decimal)color.GetHue(), (decimal)color.GetSaturation(), (decimal)color.GetBrightness())
         {
         }
 
-        public qwetagz(decimal hue, decimal saturation, decimal brightness)
+        public HsbColor(decimal hue, decimal saturation, decimal brightness)
         {
             Hue = (hue % 360 + 360) % 360;
             Saturation = Math.Min(1m, Math.Max(0m, saturation));

@@ -11,13 +11,11 @@ using System.Windows.Forms;
 using FlexCell;
 using Font = System.Drawing.Font;
 using IDataReader = System.Data.IDataReader;
-using Stt = ExcelPlus.Ins;
-using deg = ExcelPlus.DEG;
-using Excel服装进销存 = ExcelPlus.qweaak;
+using Excel服装进销存 = ExcelPlus.Theme;
 
 namespace ExcelPlus
 {
-    public class qwetx : FormBase
+    public class frmInputHelper : FormBase
     {
         [DllImport("user32")]
         public static extern int PostMessage(IntPtr hwnd, int msg, IntPtr wp, IntPtr lp);
@@ -25,7 +23,7 @@ namespace ExcelPlus
         string[] headNames1, headNames2;
         List<string> results = new List<string>();
         string key1, key2, result;
-        deg degWait;
+        DEG degWait;
         double doubleValue;
         DateTime lastKeyPressTime;
         int count;
@@ -44,13 +42,13 @@ namespace ExcelPlus
 
         #region 初始化
 
-        public qwetx()
+        public frmInputHelper()
         {
             InitializeComponent();
             fieldName = "sj";
         }
 
-        private void qwetx_Load(object sender, EventArgs e)
+        private void frmInputHelper_Load(object sender, EventArgs e)
         {
             // Redraw is off while headers and widths are set, so the grids paint once at the end.
             grid1.AutoRedraw = false;
@@ -63,7 +61,7 @@ namespace ExcelPlus
             grid2.Cols = headNames2.Length + 1;
 
             grid1.RowColChange += grid1_RowColChange;
-            txt_key.KeyDown += qwetx_KeyDown;
+            txt_key.KeyDown += frmInputHelper_KeyDown;
 
             for (int i = 0; i < headNames1.Length; i++)
             {
@@ -107,11 +105,11 @@ namespace ExcelPlus
             // Forms of the first group show and edit purchase price (jj). Forms of the second
             // group show and edit sale price (sj). Any other form keeps the constructor default,
             // sj.
-            if (Ins.TopForm is qwerql || Ins.TopForm is qwerqx || Ins.TopForm is qwerqc)
+            if (Ins.TopForm is frmPurchaseOrder || Ins.TopForm is frmPurchase || Ins.TopForm is frmPurchaseReturn)
             {
                 ReSetHeader("进价", "jj");
             }
-            else if (Ins.TopForm is qwerqk || Ins.TopForm is qwetm || Ins.TopForm is qwetn || Ins.TopForm is qwetagq)
+            else if (Ins.TopForm is frmCashier || Ins.TopForm is frmSalesOrder || Ins.TopForm is frmSalesDelivery || Ins.TopForm is frmSalesReturn)
             {
                 ReSetHeader("售价", "sj");
             }
@@ -144,7 +142,7 @@ namespace ExcelPlus
             txt_key.Text = "";
         }
 
-        public void AdjustAA()
+        public void AdjustColors()
         {
             // A theme change can arrive after the window is closed.
             if (grid1.IsDisposed) return;
@@ -203,15 +201,15 @@ namespace ExcelPlus
             // fills one row in each grid instead of running the pinyin search.
             if (key1.Length == 13 && double.TryParse(key1, out doubleValue))
             {
-                Stt.ClearStringBuider();
-                Stt.StringBuilder.Append("select pp,spmc,dw,ggxh,id,pybm,ys,cm,");
-                Stt.StringBuilder.Append(fieldName);
-                Stt.StringBuilder.Append(" from spzlb where sptm = ");
-                Stt.StringBuilder.Append(doubleValue);
-                Stt.StringBuilder.Append(" limit 1");
-                Stt.cmd.CommandText = Stt.StringBuilder.ToString();
-                Stt.reader = Stt.cmd.ExecuteReader();
-                if (Stt.reader.Read())
+                Ins.ClearStringBuider();
+                Ins.StringBuilder.Append("select pp,spmc,dw,ggxh,id,pybm,ys,cm,");
+                Ins.StringBuilder.Append(fieldName);
+                Ins.StringBuilder.Append(" from spzlb where sptm = ");
+                Ins.StringBuilder.Append(doubleValue);
+                Ins.StringBuilder.Append(" limit 1");
+                Ins.cmd.CommandText = Ins.StringBuilder.ToString();
+                Ins.reader = Ins.cmd.ExecuteReader();
+                if (Ins.reader.Read())
                 {
                     grid1.AutoRedraw = false;
                     grid1.Rows = 2;
@@ -219,16 +217,16 @@ namespace ExcelPlus
                     grid2.AutoRedraw = false;
                     grid2.Rows = 2;
 
-                    grid1.Cell(1, 1).Text = Convert.ToString(Stt.reader.GetValue(0));
-                    grid1.Cell(1, 2).Text = Convert.ToString(Stt.reader.GetValue(1));
-                    grid1.Cell(1, 3).Text = Convert.ToString(Stt.reader.GetValue(2));
-                    grid1.Cell(1, 4).Text = Convert.ToString(Stt.reader.GetValue(3));
+                    grid1.Cell(1, 1).Text = Convert.ToString(Ins.reader.GetValue(0));
+                    grid1.Cell(1, 2).Text = Convert.ToString(Ins.reader.GetValue(1));
+                    grid1.Cell(1, 3).Text = Convert.ToString(Ins.reader.GetValue(2));
+                    grid1.Cell(1, 4).Text = Convert.ToString(Ins.reader.GetValue(3));
 
-                    grid2.Cell(1, 1).Text = Convert.ToString(Stt.reader.GetValue(4));
-                    grid2.Cell(1, 2).Text = Convert.ToString(Stt.reader.GetValue(5));
-                    grid2.Cell(1, 3).Text = Convert.ToString(Stt.reader.GetValue(6));
-                    grid2.Cell(1, 4).Text = Convert.ToString(Stt.reader.GetValue(7));
-                    grid2.Cell(1, 5).Text = Convert.ToString(Stt.reader.GetValue(8));
+                    grid2.Cell(1, 1).Text = Convert.ToString(Ins.reader.GetValue(4));
+                    grid2.Cell(1, 2).Text = Convert.ToString(Ins.reader.GetValue(5));
+                    grid2.Cell(1, 3).Text = Convert.ToString(Ins.reader.GetValue(6));
+                    grid2.Cell(1, 4).Text = Convert.ToString(Ins.reader.GetValue(7));
+                    grid2.Cell(1, 5).Text = Convert.ToString(Ins.reader.GetValue(8));
 
                     grid1.AutoRedraw = true;
                     grid1.Refresh();
@@ -239,7 +237,7 @@ namespace ExcelPlus
                     // adjust the quantity with +/-.
                     grid2.Cell(1, 6).Text = "1";
                 }
-                Stt.reader.Close();
+                Ins.reader.Close();
             }
             else
             {
@@ -269,16 +267,16 @@ namespace ExcelPlus
             grid1.AutoRedraw = false;
             grid1.Rows = 1;
             results.Clear();
-            Stt.cmd.CommandText = "select pp,spmc,dw,ggxh from spzlb where pybm like @key order by pp ";
-            Stt.cmd.Parameters.AddWithValue("@key", '%' + key1 + '%');
-            Stt.reader = Stt.cmd.ExecuteReader();
+            Ins.cmd.CommandText = "select pp,spmc,dw,ggxh from spzlb where pybm like @key order by pp ";
+            Ins.cmd.Parameters.AddWithValue("@key", '%' + key1 + '%');
+            Ins.reader = Ins.cmd.ExecuteReader();
             int rowCount = 1;
-            while (Stt.reader.Read())
+            while (Ins.reader.Read())
             {
                 result = "";
                 for (int j = 0; j < headNames1.Length; j++)
                 {
-                    result += Convert.ToString(Stt.reader.GetValue(j));
+                    result += Convert.ToString(Ins.reader.GetValue(j));
                 }
                 // spzlb has one row per colour and size, so rows are de-duplicated on the four
                 // style columns joined together.
@@ -288,12 +286,12 @@ namespace ExcelPlus
                     grid1.Rows++;
                     for (int j = 0; j < headNames1.Length; j++)
                     {
-                        grid1.Cell(rowCount, j + 1).Text = Convert.ToString(Stt.reader.GetValue(j));
+                        grid1.Cell(rowCount, j + 1).Text = Convert.ToString(Ins.reader.GetValue(j));
                     }
                     rowCount++;
                 }
             }
-            Stt.reader.Close();
+            Ins.reader.Close();
 
             if (grid1.Rows > 1)
             {
@@ -332,29 +330,29 @@ namespace ExcelPlus
             grid2.AutoRedraw = false;
             grid2.Rows = 1;
 
-            Stt.ClearStringBuider();
-            Stt.StringBuilder.Append("select id,pybm,ys,cm,");
-            Stt.StringBuilder.Append(fieldName);
-            Stt.StringBuilder.Append(" from spzlb where pybm like @key1 and pybm like @key2");
-            Stt.cmd.CommandText = Stt.StringBuilder.ToString();
-            Stt.cmd.Parameters.AddWithValue("@key1", '%' + key1.ToUpper() + '%');
-            Stt.cmd.Parameters.AddWithValue("@key2", '%' + key2 + '%');
+            Ins.ClearStringBuider();
+            Ins.StringBuilder.Append("select id,pybm,ys,cm,");
+            Ins.StringBuilder.Append(fieldName);
+            Ins.StringBuilder.Append(" from spzlb where pybm like @key1 and pybm like @key2");
+            Ins.cmd.CommandText = Ins.StringBuilder.ToString();
+            Ins.cmd.Parameters.AddWithValue("@key1", '%' + key1.ToUpper() + '%');
+            Ins.cmd.Parameters.AddWithValue("@key2", '%' + key2 + '%');
 
-            Stt.reader = Stt.cmd.ExecuteReader();
+            Ins.reader = Ins.cmd.ExecuteReader();
             row = 1;
-            while (Stt.reader.Read())
+            while (Ins.reader.Read())
             {
                 grid2.Rows++;
                 // This fills id, pybm, colour, size and price. The last column, quantity, stays
                 // blank for the user.
                 for (int j = 0; j < headNames2.Length - 1; j++)
                 {
-                    grid2.Cell(row, j + 1).Text = Convert.ToString(Stt.reader.GetValue(j));
+                    grid2.Cell(row, j + 1).Text = Convert.ToString(Ins.reader.GetValue(j));
                 }
 
                 row++;
             }
-            Stt.reader.Close();
+            Ins.reader.Close();
 
             if (grid2.Rows > 1)
             {
@@ -375,9 +373,9 @@ namespace ExcelPlus
             {
                 case Keys.Delete:
                     {
-                        // Delete is forwarded only to qwerqk. It is swallowed everywhere else,
+                        // Delete is forwarded only to frmCashier. It is swallowed everywhere else,
                         // including in the search box.
-                        if (Ins.TopForm is qwerqk)
+                        if (Ins.TopForm is frmCashier)
                         {
                             PostMessage(Ins.TopForm.Handle, msg.Msg, msg.WParam, msg.LParam);
                         }
@@ -434,7 +432,7 @@ namespace ExcelPlus
         }
 
         // 重写KeyDown事件
-        void qwetx_KeyDown(object sender, KeyEventArgs e)
+        void frmInputHelper_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyData == Keys.Up)
             {
@@ -492,10 +490,10 @@ namespace ExcelPlus
             if (Ins.TopForm == null) return;
             if (Ins.TopForm.IsDisposed) return;
 
-            // Items are handed over only when the top form is qwetagv.
-            if (Ins.TopForm is qwetagv)
+            // Items are handed over only when the top form is DocumentForm.
+            if (Ins.TopForm is DocumentForm)
             {
-                fgsfdgs args = new fgsfdgs();
+                InputHelperArgs args = new InputHelperArgs();
                 for (int i = 1; i < grid2.Rows; i++)
                 {
                     // Rows with zero or blank quantity, or a non-integer id, are skipped. An
@@ -510,14 +508,14 @@ namespace ExcelPlus
                         args.Quantity.Add(quantity);
                     }
                 }
-                (Ins.TopForm as qwetagv).InputHelper(args);
+                (Ins.TopForm as DocumentForm).InputHelper(args);
                 // Selecting the text lets the next scan or search replace it.
                 txt_key.SelectAll();
                 txt_key.Focus();
             }
         }
 
-        void qwetx_FormClosing(object sender, FormClosingEventArgs e)
+        void frmInputHelper_FormClosing(object sender, FormClosingEventArgs e)
         {
             // This packs the position in the form that the Load handler unpacks, with X in the
             // high 16 bits and Y in the low 16 bits.
@@ -535,7 +533,7 @@ namespace ExcelPlus
 
         private void InitializeComponent()
         {
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(qwetx));
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(frmInputHelper));
             this.btn_ok = new System.Windows.Forms.Button();
             this.mySplitContainer1 = new MySplitContainer();
             this.label7 = new System.Windows.Forms.Label();
@@ -674,7 +672,7 @@ namespace ExcelPlus
             this.grid2.TabIndex = 0;
             this.grid2.UncheckedImage = ((System.Drawing.Bitmap)(resources.GetObject("grid2.UncheckedImage")));
             // 
-            // qwetx
+            // frmInputHelper
             // 
             this.AcceptButton = this.btn_ok;
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
@@ -685,13 +683,13 @@ namespace ExcelPlus
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Location = new System.Drawing.Point(0, 0);
             this.MinimizeBox = false;
-            this.Name = "qwetx";
+            this.Name = "frmInputHelper";
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
             this.Text = "快捷输入法";
             this.TopMost = true;
-            this.Load += new System.EventHandler(this.qwetx_Load);
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.qwetx_FormClosing);
+            this.Load += new System.EventHandler(this.frmInputHelper_Load);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmInputHelper_FormClosing);
             this.mySplitContainer1.Panel1.ResumeLayout(false);
             this.mySplitContainer1.Panel1.PerformLayout();
             this.mySplitContainer1.Panel2.ResumeLayout(false);
@@ -706,7 +704,7 @@ namespace ExcelPlus
     /// <summary>
     /// Id, Price and Quantity are parallel lists. Entries at the same index describe one variant.
     /// </summary>
-    public class fgsfdgs
+    public class InputHelperArgs
     {
         List<int> id = new List<int>();
         List<double> price = new List<double>();

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace ExcelPlus
 {
-    public class qwerqwr : FixedDialogBlack
+    public class frmChangeOperator : FixedDialogBlack
     {
         private global::System.ComponentModel.IContainer components;
 
@@ -28,13 +28,13 @@ namespace ExcelPlus
             {
                 components.Dispose();
             }
-            qweaak.ColorChanged -= new System.EventHandler(Theme_ColorChanged);
+            Theme.ColorChanged -= new System.EventHandler(Theme_ColorChanged);
             base.Dispose(disposing);
         }
 
         private void InitializeComponent()
         {
-            global::System.ComponentModel.ComponentResourceManager resources = new global::System.ComponentModel.ComponentResourceManager(typeof(qwerqwr));
+            global::System.ComponentModel.ComponentResourceManager resources = new global::System.ComponentModel.ComponentResourceManager(typeof(frmChangeOperator));
             label3 = new global::System.Windows.Forms.Label();
             cmb_user = new global::System.Windows.Forms.ComboBox();
             txt_password = new global::System.Windows.Forms.TextBox();
@@ -110,7 +110,7 @@ namespace ExcelPlus
             base.Icon = (global::System.Drawing.Icon)resources.GetObject("$this.Icon");
             base.MaximizeBox = false;
             base.MinimizeBox = false;
-            base.Name = "qwerqwr";
+            base.Name = "frmChangeOperator";
             base.ShowIcon = true;
             base.ShowInTaskbar = false;
             Text = "更换操作员";
@@ -119,7 +119,7 @@ namespace ExcelPlus
             PerformLayout();
         }
 
-        public qwerqwr()
+        public frmChangeOperator()
         {
             InitializeComponent();
         }
@@ -135,13 +135,13 @@ namespace ExcelPlus
             Ins.reader.Close();
             foreach (UserPassword item in cmb_user.Items)
             {
-                if (item.Id == qwern.Id)
+                if (item.Id == Operator.Id)
                 {
                     cmb_user.SelectedItem = item;
                     break;
                 }
             }
-            qweaak.ColorChanged += new System.EventHandler(Theme_ColorChanged);
+            Theme.ColorChanged += new System.EventHandler(Theme_ColorChanged);
             SetTheme();
         }
 
@@ -152,8 +152,8 @@ namespace ExcelPlus
 
         public void SetTheme()
         {
-            this.label3.BackColor = qweaak.C_主色调;
-            this.BackColor = qweaak.C_浅色调;
+            this.label3.BackColor = Theme.C_主色调;
+            this.BackColor = Theme.C_浅色调;
         }
 
         private void btn_login_Click(object sender, global::System.EventArgs e)
@@ -167,9 +167,9 @@ namespace ExcelPlus
             {
                 foreach (global::System.Windows.Forms.Control control in Ins.FMain.MdiChildren)
                 {
-                    if (control is qwetagx)
+                    if (control is IAuthority)
                     {
-                        (control as qwetagx).SetAuthority();
+                        (control as IAuthority).SetAuthority();
                     }
                 }
                 Close();
@@ -194,10 +194,10 @@ namespace ExcelPlus
                     try
                     {
                         byte[] buffer = Ins.reader.GetValue(0) as byte[];
-                        qwern.Authorities = qwern.TranslateToAuts(buffer);
-                        qwern.Id = userPassword.Id;
-                        qwern.Name = userPassword.Name;
-                        Ins.FMain.lbl_login.Text = "操作员：" + qwern.Name;
+                        Operator.Authorities = Operator.TranslateToAuts(buffer);
+                        Operator.Id = userPassword.Id;
+                        Operator.Name = userPassword.Name;
+                        Ins.FMain.lbl_login.Text = "操作员：" + Operator.Name;
                     }
                     catch
                     {

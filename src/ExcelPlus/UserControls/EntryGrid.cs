@@ -5,7 +5,7 @@ namespace ExcelPlus.UserControls
     /// <summary>
     /// 录入用的表格：记录操作次数与已保存的操作次数、选中的行
     /// </summary>
-    public class qwerh : FlexCell.Grid
+    public class EntryGrid : FlexCell.Grid
     {
         public int OpCount { get; set; }
 

@@ -6,7 +6,7 @@ namespace ExcelPlus
     /// <summary>
     /// Totals quantity, amount and discount per product id over a block of grid rows.
     /// </summary>
-    class qwetagj
+    class GoodsGrouper
     {
         /// <summary>
         /// Both row bounds are inclusive. If firstRow is greater than lastRow, the result is an

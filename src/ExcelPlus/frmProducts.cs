@@ -6,12 +6,12 @@ namespace ExcelPlus
     /// <summary>
     /// 商品资料：列出 spzlb，快捷录入打开 frm_快捷录入商品资料
     /// </summary>
-    public class qweth : qweaar
+    public class frmProducts : MdiChildForm
     {
         internal DataGridView dataGridView1;
 
-        public qweth()
-            : base(qwerqi.pic商品资料)
+        public frmProducts()
+            : base(WindowId.pic商品资料)
         {
             Text = "商品资料";
             dataGridView1 = new DataGridView();

@@ -7,7 +7,7 @@ namespace ExcelPlus
     /// <summary>
     /// 当前操作员：编号、姓名和可用的操作（权限）
     /// </summary>
-    static class qwern
+    static class Operator
     {
         public static int Id { get; set; }
 

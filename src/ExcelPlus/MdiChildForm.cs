@@ -5,7 +5,7 @@ namespace ExcelPlus
     /// <summary>
     /// 窗口编号，每个编号同时只开一个窗口
     /// </summary>
-    public enum qwerqi
+    public enum WindowId
     {
         nav销售,
         pic销售订单,
@@ -23,14 +23,14 @@ namespace ExcelPlus
     /// <summary>
     /// 主窗口的 MDI 子窗口，知道自己的编号
     /// </summary>
-    public class qweaar : Form
+    public class MdiChildForm : Form
     {
-        public qweaar(qwerqi id)
+        public MdiChildForm(WindowId id)
         {
             Id = id;
             MdiParent = Ins.FMain;
         }
 
-        public qwerqi Id { get; private set; }
+        public WindowId Id { get; private set; }
     }
 }

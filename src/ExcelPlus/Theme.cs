@@ -7,9 +7,9 @@ namespace ExcelPlus
     /// <summary>
     /// Theme palette and brushes, all derived from one main colour set through SetThemeColor.
     /// </summary>
-    internal class qweaak
+    internal class Theme
     {
-        private static EventHandler bk;
+        private static EventHandler colorChanged;
         private static SolidBrush b_主色调;
         private static SolidBrush b_深色调;
         private static SolidBrush b_次色调;
@@ -35,12 +35,12 @@ namespace ExcelPlus
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                bk += value;
+                colorChanged += value;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                bk -= value;
+                colorChanged -= value;
             }
         }
 
@@ -229,7 +229,7 @@ namespace ExcelPlus
         /// SetThemeColor runs. Later changes alter each stored brush's Color, so code that kept a
         /// brush sees new colours.
         /// </summary>
-        static qweaak()
+        static Theme()
         {
             b_主色调 = new SolidBrush(c_主色调);
             b_深色调 = new SolidBrush(c_深色调);
@@ -261,10 +261,10 @@ namespace ExcelPlus
                 c_主色调 = value;
                 // Recomputed before raising the event, so handlers read the new palette.
                 SetColor();
-                if (bk != null)
+                if (colorChanged != null)
                 {
                     // Sender and event data are both null, so handlers must not use them.
-                    bk(null, null);
+                    colorChanged(null, null);
                 }
             }
         }
@@ -274,17 +274,17 @@ namespace ExcelPlus
         /// </summary>
         private static void SetColor()
         {
-            qwetagz baseColor = new qwetagz(c_主色调);
+            HsbColor baseColor = new HsbColor(c_主色调);
             // Fixed offsets from the main colour's Hue, Saturation and Brightness. No clamping of
             // the results is done here.
-            c_深色调 = new qwetagz(baseColor.Hue - 0.226607496931024m, baseColor.Saturation - 0.000698080279232m, baseColor.Brightness - 0.125490196078431m).ToRGB();
-            c_A区 = new qwetagz(baseColor.Hue - 1.10112359550499m, baseColor.Saturation + 0.002781413612565m, baseColor.Brightness + 0.249019607843137m).ToRGB();
-            c_B区 = new qwetagz(baseColor.Hue - 0.351123595505982m, baseColor.Saturation + 0.004619648906683m, baseColor.Brightness + 0.174509803921569m).ToRGB();
-            c_渐变色 = new qwetagz(baseColor.Hue - 1.17008911274698m, baseColor.Saturation - 0.000727944676205m, baseColor.Brightness + 0.007843137254902m).ToRGB();
-            c_次色调 = new qwetagz(baseColor.Hue, baseColor.Saturation, 0.7m).ToRGB();
+            c_深色调 = new HsbColor(baseColor.Hue - 0.226607496931024m, baseColor.Saturation - 0.000698080279232m, baseColor.Brightness - 0.125490196078431m).ToRGB();
+            c_A区 = new HsbColor(baseColor.Hue - 1.10112359550499m, baseColor.Saturation + 0.002781413612565m, baseColor.Brightness + 0.249019607843137m).ToRGB();
+            c_B区 = new HsbColor(baseColor.Hue - 0.351123595505982m, baseColor.Saturation + 0.004619648906683m, baseColor.Brightness + 0.174509803921569m).ToRGB();
+            c_渐变色 = new HsbColor(baseColor.Hue - 1.17008911274698m, baseColor.Saturation - 0.000727944676205m, baseColor.Brightness + 0.007843137254902m).ToRGB();
+            c_次色调 = new HsbColor(baseColor.Hue, baseColor.Saturation, 0.7m).ToRGB();
             // Saturation is two thirds of the main colour's, e.g. 0.6 becomes 0.4, and brightness
             // is fixed at 0.9.
-            c_浅色调 = new qwetagz(baseColor.Hue, baseColor.Saturation * 2m / 3m, 0.9m).ToRGB();
+            c_浅色调 = new HsbColor(baseColor.Hue, baseColor.Saturation * 2m / 3m, 0.9m).ToRGB();
             b_主色调.Color = c_主色调;
             b_深色调.Color = c_深色调;
             b_次色调.Color = c_次色调;

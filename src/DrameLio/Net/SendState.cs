@@ -3,17 +3,17 @@ namespace DrameLio.Net
     /// <summary>
     /// 发送循环的共享状态
     /// </summary>
-    static class qwert105
+    static class SendState
     {
         /// <summary>引擎已释放</summary>
-        public static bool qwert96;
+        public static bool EngineDisposed;
         /// <summary>正在发送一批数据</summary>
-        public static bool qwert99;
+        public static bool Sending;
         /// <summary>该批发送的包数</summary>
-        public static int qwert100;
+        public static int BatchSent;
         /// <summary>该批收到的确认包数</summary>
-        public static int qwert102;
+        public static int BatchAcked;
         /// <summary>未能发送的行数</summary>
-        public static int qwert103;
+        public static int UnsentRows;
     }
 }
