@@ -70,9 +70,9 @@ namespace ExcelPlus
 
         public static short Port { get; set; }
 
-        public static string Account { get; set; }
+        public static string IpAccount { get; set; }
 
-        public static string Password { get; set; }
+        public static string IpPassword { get; set; }
 
         public static string StringRegInfo
         {
@@ -440,7 +440,7 @@ namespace ExcelPlus
 
             try
             {
-                Account = Encoding.UTF8.GetString((byte[])QuerySettingsByName("ipzh"));
+                IpAccount = Encoding.UTF8.GetString((byte[])QuerySettingsByName("ipzh"));
             }
             catch
             {
@@ -448,7 +448,7 @@ namespace ExcelPlus
 
             try
             {
-                Password = Encoding.UTF8.GetString((byte[])QuerySettingsByName("ipmm"));
+                IpPassword = Encoding.UTF8.GetString((byte[])QuerySettingsByName("ipmm"));
             }
             catch
             {

@@ -57,11 +57,11 @@ namespace ExcelPlus
                 t = par.Value.GetType();
                 if (t == typeof(string))
                 {
-                    commandText = ReplaceName(commandText, par.Name, "'" + ((string)(object)par.Value).Replace("'", "''") + "'");
+                    commandText = ReplaceName(commandText, par.Name, "'" + ((string)par.Value).Replace("'", "''") + "'");
                 }
                 else if (t.IsEnum)
                 {
-                    commandText = ReplaceName(commandText, par.Name, ((int)(object)par.Value).ToString());
+                    commandText = ReplaceName(commandText, par.Name, ((int)par.Value).ToString());
                 }
             }
         }

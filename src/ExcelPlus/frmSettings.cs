@@ -14,8 +14,8 @@ namespace ExcelPlus
         public frmSettings()
         {
             Text = "系统设置";
-            txt_ipzh = AddRow("帐号", 0, Ins.Account);
-            txt_ipmm = AddRow("密码", 1, Ins.Password);
+            txt_ipzh = AddRow("帐号", 0, Ins.IpAccount);
+            txt_ipmm = AddRow("密码", 1, Ins.IpPassword);
             txt_dkh = AddRow("端口号", 2, Ins.Port.ToString());
             txt_bfsjkml = AddRow("备份目录", 3, Ins.BackupDataFolder);
             Button btn_ok = new Button { Text = "保存", Location = new Point(150, 170) };

@@ -50,11 +50,11 @@ namespace ExcelPlus.Tests
                 settings.txt_dkh.Text = "9000";
                 settings.txt_bfsjkml.Text = Path.Combine(App.Folder, "backup");
                 settings.btn_ok_Click(null, null);
-                Ins.Account = Ins.Password = Ins.BackupDataFolder = null;
+                Ins.IpAccount = Ins.IpPassword = Ins.BackupDataFolder = null;
                 Ins.ReadSettings();
             });
-            Assert.Equal("shop", Ins.Account);
-            Assert.Equal("secret", Ins.Password);
+            Assert.Equal("shop", Ins.IpAccount);
+            Assert.Equal("secret", Ins.IpPassword);
             Assert.Equal(Path.Combine(App.Folder, "backup"), Ins.BackupDataFolder);
             Assert.Equal(9000, Ins.ReadInt32("dkh"));
         }

@@ -170,7 +170,7 @@ namespace DrameLio.Net
                             if (SentPackets.ContainsKey(userid))
                             {
 
-                                siz = BitConverter.ToInt32(receivedDatagram, 32);
+                                siz = BitConverter.ToInt32(receivedDatagram, Datagram.Datagram_Length);
                                 if (SentPackets[userid].Ticks == stamp && SentPackets[userid].Size == siz)
                                 {
                                     SentPackets.Remove(userid);
@@ -385,7 +385,7 @@ namespace DrameLio.Net
         //------------- 指令处理开始 ----------------
         void ProcessInstruction(IPEndPoint ipe, byte[] buffer)
         {
-            string ss = System.Text.Encoding.UTF8.GetString(buffer, 32, buffer.Length - 32);
+            string ss = System.Text.Encoding.UTF8.GetString(buffer, Datagram.Datagram_Length, buffer.Length - Datagram.Datagram_Length);
             switch (ss)
             {
                 case "结转前备份":
@@ -486,8 +486,6 @@ namespace DrameLio.Net
             DEG dg = null;
             DEG dg2 = null;
             DEG dg3 = null;
-            DEG dg4;
-            DEG dg5;
             while (true)
             {
                 if (SendState.EngineDisposed)
@@ -505,13 +503,12 @@ namespace DrameLio.Net
                         count = Convert.ToInt32(id);
                     };
                 }
-                dg4 = dg2;
                 if (Ins.FMain.IsDisposed)
                 {
                     Thread.CurrentThread.Abort();
                     return;
                 }
-                Ins.FMain.Invoke(dg4);
+                Ins.FMain.Invoke(dg2);
 
 
                 if (SendState.UnsentRows != count)
@@ -526,7 +523,7 @@ namespace DrameLio.Net
                             dg3 = () =>
                             {
                                 Ins.cmd.CommandText = "select id,value,end from zfc where id>@id order by id asc limit 1";
-                                Ins.cmd.Parameters.AddWithValue("@id", (object)orderid);
+                                Ins.cmd.Parameters.AddWithValue("@id", orderid);
                                 Ins.reader = Ins.cmd.ExecuteReader();
                                 Ins.reader.Read();
                                 orderid = Convert.ToInt32(Ins.reader.GetValue(0));
@@ -536,14 +533,12 @@ namespace DrameLio.Net
                             };
                         }
 
-                        dg5 = dg3;
-
                         if (Ins.FMain.IsDisposed)
                         {
                             Thread.CurrentThread.Abort();
                             return;
                         }
-                        Ins.FMain.Invoke(dg5);
+                        Ins.FMain.Invoke(dg3);
 
 
                         terminalIds = UserManager.BytesToIds(buffer2); // 终端Id列表
@@ -633,14 +628,12 @@ namespace DrameLio.Net
                                     }
                                 };
                             }
-                            dg4 = dg;
-
                             if (Ins.FMain.IsDisposed)
                             {
                                 Thread.CurrentThread.Abort();
                                 return;
                             }
-                            Ins.FMain.Invoke(dg4);
+                            Ins.FMain.Invoke(dg);
 
                         }
                         else
@@ -722,8 +715,8 @@ namespace DrameLio.Net
             WebClient cl = new WebClient();
             System.Collections.Specialized.NameValueCollection nvc = new System.Collections.Specialized.NameValueCollection();
             nvc.Add("type", "server");
-            nvc.Add("account", Ins.Account);
-            nvc.Add("password", Ins.Password);
+            nvc.Add("account", Ins.IpAccount);
+            nvc.Add("password", Ins.IpPassword);
             nvc.Add("port", Ins.Port.ToString());
 
             byte[] bytes;

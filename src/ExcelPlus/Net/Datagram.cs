@@ -20,11 +20,11 @@ namespace ExcelPlus.Net
         /// <summary>
         /// 内容的长度（包含帧头）
         /// </summary>
-        public int PersonalId { get; set; }
+        public int TotalLength { get; set; }
         /// <summary>
         /// 帧类型
         /// </summary>
-        public UInt16 MachineId { get; set; }
+        public UInt16 FrameType { get; set; }
 
 
         /// <summary>
@@ -159,7 +159,7 @@ namespace ExcelPlus.Net
                 using (BinaryWriter bw = new BinaryWriter(ms))
                 {
                     ms.Seek(4, SeekOrigin.Begin);       // 跳过长度
-                    // The frame type is always written as 335, and MachineId is not used here.
+                    // The frame type is always written as 335, and FrameType is not used here.
                     bw.Write((ushort)335);
                     bw.Write((byte)APType);
                     bw.Write((byte)DatagramType);
@@ -221,10 +221,10 @@ namespace ExcelPlus.Net
                 using (BinaryReader br = new BinaryReader(ms))
                 {
 
-                    // PersonalId receives the total length from offset 0, and MachineId the frame
+                    // TotalLength receives the total length from offset 0, and FrameType the frame
                     // type from offset 4.
-                    PersonalId = br.ReadInt32();
-                    MachineId = br.ReadUInt16();
+                    TotalLength = br.ReadInt32();
+                    FrameType = br.ReadUInt16();
                     APType = (APTypeEnum)br.ReadByte();
                     DatagramType = (DatagramTypeEnum)br.ReadByte();
                     ToAPType = (ToAPTypeEnum)br.ReadByte();
@@ -234,7 +234,7 @@ namespace ExcelPlus.Net
                     Timestamp = br.ReadInt64();
                     br.BaseStream.Seek(10, SeekOrigin.Current);
 
-                    int bodyLength = PersonalId - Datagram_Length;
+                    int bodyLength = TotalLength - Datagram_Length;
                     if (bodyLength < 0)
                     {
                         throw new InvalidDataException("Datagram length is smaller than the header length.");

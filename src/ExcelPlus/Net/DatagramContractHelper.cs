@@ -6,7 +6,7 @@ namespace ExcelPlus.Net
 {
     public class DatagramContractHelper : IStreamContractHelper
     {
-        public int MessageHeaderLength { get { return 32; } }
+        public int MessageHeaderLength { get { return Datagram.Datagram_Length; } }
 
         /// <summary>
         /// The engine reads the 32-byte header first, then asks for the body length.

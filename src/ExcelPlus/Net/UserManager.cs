@@ -66,7 +66,7 @@ namespace ExcelPlus.Net
             lock (loginEndPoints)
             if (loginEndPoints.ContainsKey(ipe))
             {
-                if (ipAccount == Ins.Account && ipPassword == Ins.Password)
+                if (ipAccount == Ins.IpAccount && ipPassword == Ins.IpPassword)
                 {
                     bool state = false;
                     Monitor.Enter(loginEndPoints);
@@ -134,54 +134,54 @@ namespace ExcelPlus.Net
             return buffer;
         }
 
-        public static byte[] RemoveUserId(byte[] OldEndPoint, short id)
+        public static byte[] RemoveUserId(byte[] oldIds, short id)
         {
             // BitConverter uses machine byte order, which matches the low-first layout on
             // little-endian hosts.
-            short[] user = new short[OldEndPoint.Length / 2];
+            short[] user = new short[oldIds.Length / 2];
             int l = 0;
-            for (l = 0; l < OldEndPoint.Length; l += 2)
+            for (l = 0; l < oldIds.Length; l += 2)
             {
-                user[l / 2] = BitConverter.ToInt16(OldEndPoint, l);
+                user[l / 2] = BitConverter.ToInt16(oldIds, l);
             }
             // BinarySearch needs the ids sorted ascending. If id is absent, the same array is
             // returned.
             int k = Array.BinarySearch(user, id);
             if (k < 0)
             {
-                return OldEndPoint;
+                return oldIds;
             }
             // Cuts out the two bytes at k. Removing 5 from ids [1, 5, 9] turns 6 bytes into 4.
-            byte[] buffer = new byte[OldEndPoint.Length - 2];
-            Buffer.BlockCopy(OldEndPoint, 0, buffer, 0, 2 * k);
-            Buffer.BlockCopy(OldEndPoint, 2 * k + 2, buffer, 2 * k, OldEndPoint.Length - k * 2 - 2);
+            byte[] buffer = new byte[oldIds.Length - 2];
+            Buffer.BlockCopy(oldIds, 0, buffer, 0, 2 * k);
+            Buffer.BlockCopy(oldIds, 2 * k + 2, buffer, 2 * k, oldIds.Length - k * 2 - 2);
             return buffer;
         }
 
-        public static List<short> BytesToIds(byte[] endPoint)
+        public static List<short> BytesToIds(byte[] buffer)
         {
-            List<short> endPoints = new List<short>();
+            List<short> ids = new List<short>();
             // A trailing odd byte is ignored. Values above 32767 wrap negative through the short
             // cast.
-            short[] users = new short[endPoint.Length / 2];
+            short[] users = new short[buffer.Length / 2];
             for (int i = 0; i < users.Length; i++)
             {
-                users[i] = (short)(endPoint[2 * i] + (endPoint[2 * i + 1] << 8));
+                users[i] = (short)(buffer[2 * i] + (buffer[2 * i + 1] << 8));
             }
-            endPoints.AddRange(users);
-            return endPoints;
+            ids.AddRange(users);
+            return ids;
         }
 
-        public static byte[] IdsToBytes(List<short> endPoints)
+        public static byte[] IdsToBytes(List<short> ids)
         {
             // Same low-first layout as GetUserIdBytes, so BytesToIds reverses it.
-            byte[] buffet = new byte[endPoints.Count * 2];
-            for (int i = 0; i < endPoints.Count; i++)
+            byte[] buffer = new byte[ids.Count * 2];
+            for (int i = 0; i < ids.Count; i++)
             {
-                buffet[2 * i] = (byte)endPoints[i];
-                buffet[2 * i + 1] = (byte)(endPoints[i] >> 8);
+                buffer[2 * i] = (byte)ids[i];
+                buffer[2 * i + 1] = (byte)(ids[i] >> 8);
             }
-            return buffet;
+            return buffer;
         }
     }
 
