@@ -22,7 +22,7 @@ namespace ExcelPlus
             lbl_login = new Label { Dock = DockStyle.Bottom, Height = 20, TextAlign = ContentAlignment.MiddleLeft, Text = "操作员：" };
             menuStrip1 = new MenuStrip();
             menuStrip1.Items.Add("系统设置", null, (s, e) => new frmSettings().ShowDialog(this));
-            menuStrip1.Items.Add("更换操作员", null, (s, e) => new frmChangeOperator().ShowDialog(this));
+            menuStrip1.Items.Add("更换操作员", null, (s, e) => new frmLogin().ShowDialog(this));
             menuStrip1.Items.Add("销售", null, (s, e) => { if (!Ins.BringMdiFormToFront(WindowId.nav销售)) new frmSales().Show(); });
             menuStrip1.Items.Add("商品资料", null, (s, e) => { if (!Ins.BringMdiFormToFront(WindowId.pic商品资料)) new frmProducts().Show(); });
             menuStrip1.Items.Add("快捷输入法", null, (s, e) => new frmInputHelper().Show(this));

@@ -33,7 +33,7 @@ namespace ExcelPlus
             InitializeComponent();
         }
 
-        private void frm_picPurchase_Load(object sender, global::System.EventArgs e)
+        private void frmSales_Load(object sender, global::System.EventArgs e)
         {
             SetAuthority();
         }
@@ -297,7 +297,7 @@ namespace ExcelPlus
             base.Controls.Add(btn_xsthd);
             base.Name = "frmSales";
             Text = "frm_picPurchase";
-            base.Load += new global::System.EventHandler(frm_picPurchase_Load);
+            base.Load += new global::System.EventHandler(frmSales_Load);
             ((global::System.ComponentModel.ISupportInitialize)pictureBox2).EndInit();
             ((global::System.ComponentModel.ISupportInitialize)pictureBox3).EndInit();
             ((global::System.ComponentModel.ISupportInitialize)pictureBox1).EndInit();

@@ -116,7 +116,7 @@ namespace ExcelPlus.Tests
         [Fact]
         public void ThemeColourReachesThePaletteAndAnOpenLoginDialog()
         {
-            frmChangeOperator dialog = Open<frmChangeOperator>(() => Menu("更换操作员"));
+            frmLogin dialog = Open<frmLogin>(() => Menu("更换操作员"));
             Color light = Theme.C_浅色调;
             try
             {
@@ -142,7 +142,7 @@ namespace ExcelPlus.Tests
             Menu("销售");
             frmSales panel = App.Ui(() => App.Main.MdiChildren.OfType<frmSales>().Single());
 
-            frmChangeOperator dialog = Open<frmChangeOperator>(() => Menu("更换操作员"));
+            frmLogin dialog = Open<frmLogin>(() => Menu("更换操作员"));
             var user = F<ComboBox>(dialog, "cmb_user");
             var password = F<TextBox>(dialog, "txt_password");
             var ok = F<Button>(dialog, "btn_login");

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace ExcelPlus
 {
-    public class frmChangeOperator : FixedDialogBlack
+    public class frmLogin : FixedDialogBlack
     {
         private global::System.ComponentModel.IContainer components;
 
@@ -34,7 +34,7 @@ namespace ExcelPlus
 
         private void InitializeComponent()
         {
-            global::System.ComponentModel.ComponentResourceManager resources = new global::System.ComponentModel.ComponentResourceManager(typeof(frmChangeOperator));
+            global::System.ComponentModel.ComponentResourceManager resources = new global::System.ComponentModel.ComponentResourceManager(typeof(frmLogin));
             label3 = new global::System.Windows.Forms.Label();
             cmb_user = new global::System.Windows.Forms.ComboBox();
             txt_password = new global::System.Windows.Forms.TextBox();
@@ -110,7 +110,7 @@ namespace ExcelPlus
             base.Icon = (global::System.Drawing.Icon)resources.GetObject("$this.Icon");
             base.MaximizeBox = false;
             base.MinimizeBox = false;
-            base.Name = "frmChangeOperator";
+            base.Name = "frmLogin";
             base.ShowIcon = true;
             base.ShowInTaskbar = false;
             Text = "更换操作员";
@@ -119,7 +119,7 @@ namespace ExcelPlus
             PerformLayout();
         }
 
-        public frmChangeOperator()
+        public frmLogin()
         {
             InitializeComponent();
         }
