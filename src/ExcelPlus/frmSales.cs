@@ -40,8 +40,8 @@ namespace ExcelPlus
 
         public void SetAuthority()
         {
-            int authoritygingIndex;
-            if (Operator.GetOPAuthorityIndex("销售订货单", out authoritygingIndex))
+            int authorityIndex;
+            if (Operator.GetOPAuthorityIndex("销售订货单", out authorityIndex))
             {
                 btn_xsdhd.Enabled = true;
             }
@@ -49,7 +49,7 @@ namespace ExcelPlus
             {
                 btn_xsdhd.Enabled = false;
             }
-            if (Operator.GetOPAuthorityIndex("销售出库单", out authoritygingIndex))
+            if (Operator.GetOPAuthorityIndex("销售出库单", out authorityIndex))
             {
                 btn_xsckd.Enabled = true;
             }
@@ -57,7 +57,7 @@ namespace ExcelPlus
             {
                 btn_xsckd.Enabled = false;
             }
-            if (Operator.GetOPAuthorityIndex("POS销售", out authoritygingIndex))
+            if (Operator.GetOPAuthorityIndex("POS销售", out authorityIndex))
             {
                 btn_possy.Enabled = true;
             }
@@ -65,7 +65,7 @@ namespace ExcelPlus
             {
                 btn_possy.Enabled = false;
             }
-            if (Operator.GetOPAuthorityIndex("商品库存", out authoritygingIndex))
+            if (Operator.GetOPAuthorityIndex("商品库存", out authorityIndex))
             {
                 btn_spkc.Enabled = true;
             }
@@ -73,7 +73,7 @@ namespace ExcelPlus
             {
                 btn_spkc.Enabled = false;
             }
-            if (Operator.GetOPAuthorityIndex("销售退货单", out authoritygingIndex))
+            if (Operator.GetOPAuthorityIndex("销售退货单", out authorityIndex))
             {
                 btn_xsthd.Enabled = true;
             }
@@ -81,7 +81,7 @@ namespace ExcelPlus
             {
                 btn_xsthd.Enabled = false;
             }
-            if (Operator.GetOPAuthorityIndex("销售收款单", out authoritygingIndex))
+            if (Operator.GetOPAuthorityIndex("销售收款单", out authorityIndex))
             {
                 btn_xsskd.Enabled = true;
             }

@@ -232,7 +232,7 @@ namespace ExcelPlus
             this.MinimizeBox = false;
             this.Name = "frm_快捷录入商品资料";
             this.Text = "快捷录入商品资料";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frm_极速录入商品资料_FormClosing);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frm_快捷录入商品资料_FormClosing);
             this.ResumeLayout(false);
             this.PerformLayout();
         }
@@ -513,7 +513,7 @@ namespace ExcelPlus
             Ins.trans.Commit();
         }
 
-        private void frm_极速录入商品资料_FormClosing(object sender, FormClosingEventArgs e)
+        private void frm_快捷录入商品资料_FormClosing(object sender, FormClosingEventArgs e)
         {
             btn_save_Click(null,null);
         }
