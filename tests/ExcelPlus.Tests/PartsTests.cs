@@ -218,7 +218,7 @@ namespace ExcelPlus.Tests
         {
             // Title band SteelBlue from (18, 8), 364 wide and 30 high; the first row's rule at
             // y = 8 + 30 + 23 = 61 and the label cell's right divider at x = 18 + itemWidth.
-            foreach (var panel in new[] { Tuple.Create((Func<Control>)(() => new AddClubPanel()), 80), Tuple.Create((Func<Control>)(() => new ProductPanel()), 88) })
+            foreach (var panel in new[] { Tuple.Create((Func<Control>)(() => new AddClubPanel()), 80), Tuple.Create((Func<Control>)(() => new StylePanel()), 88) })
             {
                 int[] argb = App.Ui(() =>
                 {

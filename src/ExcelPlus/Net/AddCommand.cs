@@ -154,11 +154,5 @@ namespace ExcelPlus.Net
                 }
             }
         }
-
-        private static long RemainingBytes(BinaryReader br)
-        {
-            Stream s = br.BaseStream;
-            return s.CanSeek ? s.Length - s.Position : long.MaxValue;
-        }
     }
 }

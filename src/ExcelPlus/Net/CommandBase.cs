@@ -124,7 +124,7 @@ namespace ExcelPlus.Net
             }
         }
 
-        private static long RemainingBytes(BinaryReader br)
+        protected static long RemainingBytes(BinaryReader br)
         {
             Stream s = br.BaseStream;
             // A non-seekable stream reports long.MaxValue, so the length checks never fail on it.

@@ -8,7 +8,7 @@ namespace ExcelPlus
     /// Owner-drawn panel that paints only the static grid and captions of the product form in two
     /// label columns; the input controls are expected to sit over the blank cells.
     /// </summary>
-    class ProductPanel : Control
+    class StylePanel : Control
     {
         SolidBrush redBrush;
         SolidBrush lineBrush, stringBrush, bgBrush;
@@ -22,7 +22,7 @@ namespace ExcelPlus
         /// The style flags make all painting happen in OnPaint with double buffering, so the many
         /// line and text calls do not flicker on resize.
         /// </summary>
-        public ProductPanel()
+        public StylePanel()
         {
             SetStyle(ControlStyles.UserPaint, true);
             SetStyle(ControlStyles.OptimizedDoubleBuffer, true);
